@@ -1,0 +1,12 @@
+namespace LanneNix
+{
+    public class CloudsFactory : EngineComponentFactory
+    {
+        public CloudsFactory() : base() { }
+
+        protected override EngineComponent CreateEngineComponent()
+        {
+            return new Clouds();
+        }
+    }
+}

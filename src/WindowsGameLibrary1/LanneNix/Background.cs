@@ -1,0 +1,17 @@
+namespace LanneNix {
+  using Microsoft.Xna.Framework;
+  using Microsoft.Xna.Framework.Audio;
+  using Microsoft.Xna.Framework.Content;
+  using Microsoft.Xna.Framework.GamerServices;
+  using Microsoft.Xna.Framework.Graphics;
+  using Microsoft.Xna.Framework.Input;
+
+  using Microsoft.Xna.Framework.Net;
+  using Microsoft.Xna.Framework.Storage;
+
+  public class Background : EngineComponent {
+    public Background() {
+      this.attributes = new BackgroundAttributes();
+    }
+  }
+}
