@@ -5,9 +5,9 @@ namespace LanneNix
         [System.Serializable]
         public class StageAttributes
         {
-            public static Microsoft.Xna.Framework.Graphics.Color TeamAColor = new Microsoft.Xna.Framework.Graphics.Color(255, 0, 50, 255);
-            public static Microsoft.Xna.Framework.Graphics.Color TeamBColor = new Microsoft.Xna.Framework.Graphics.Color(50, 0, 255, 255);
-            public static Microsoft.Xna.Framework.Graphics.Color ExplosionColor = new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, 25);
+            public static Microsoft.Xna.Framework.Color TeamAColor = new Microsoft.Xna.Framework.Color(255, 0, 50, 255);
+            public static Microsoft.Xna.Framework.Color TeamBColor = new Microsoft.Xna.Framework.Color(50, 0, 255, 255);
+            public static Microsoft.Xna.Framework.Color ExplosionColor = new Microsoft.Xna.Framework.Color(255, 255, 255, 25);
 
             [System.Xml.Serialization.XmlIgnore]
             public Microsoft.Xna.Framework.Graphics.Texture2D PlayerA1Texture { get; set; }
@@ -261,7 +261,7 @@ namespace LanneNix
                 BackgroundAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Background" + 1.ToString());
                 BackgroundAttributes.Size = new Microsoft.Xna.Framework.Vector2(BackgroundAttributes.Textures[0].Width, BackgroundAttributes.Textures[0].Height);
                 BackgroundAttributes.TeamId.Value = TeamId.TEAM_NEUTRAL;
-                BackgroundAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                BackgroundAttributes.Color = Microsoft.Xna.Framework.Color.White;
             }
 
             private void CreateTopBottom(Microsoft.Xna.Framework.Content.ContentManager content)
@@ -674,7 +674,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamATraineeRifleLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponA1");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -686,7 +686,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamATraineeRocketLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponA2");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -698,7 +698,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamATraineeGrenadeLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponA3");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -710,7 +710,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamBTraineeRifleLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponB1");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -722,7 +722,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamBTraineeRocketLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponB2");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -734,7 +734,7 @@ namespace LanneNix
             private LauncherAttributes CreateTeamBTraineeGrenadeLauncher(Microsoft.Xna.Framework.Content.ContentManager content)
             {
                 LauncherAttributes launcherAttributes = new LauncherAttributes();
-                launcherAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                launcherAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 launcherAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];
                 launcherAttributes.Textures[0] = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("WeaponB3");
                 launcherAttributes.Size = new Microsoft.Xna.Framework.Vector2(launcherAttributes.Textures[0].Width, launcherAttributes.Textures[0].Height);
@@ -853,7 +853,7 @@ namespace LanneNix
 
             private void CreateBarriorAttributes(Microsoft.Xna.Framework.Content.ContentManager content)
             {
-                BarriorAttributes.Color = Microsoft.Xna.Framework.Graphics.Color.White;
+                BarriorAttributes.Color = Microsoft.Xna.Framework.Color.White;
                 BarriorAttributes.Influence.SetValue(1000);
                 BarriorAttributes.TeamId.Value = TeamId.TEAM_NEUTRAL;
                 BarriorAttributes.Textures = new Microsoft.Xna.Framework.Graphics.Texture2D[1];

@@ -61,7 +61,7 @@ namespace LanneNix.Screens
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
             base.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, levelString, position, Color.White, 0, ScreenManager.Instance.MenuFontOrigin, 1, SpriteEffects.None, 1);
             spriteBatch.Draw(controllerTexture, controllerPos, Color.White);
             spriteBatch.End();

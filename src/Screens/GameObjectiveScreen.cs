@@ -265,9 +265,9 @@ namespace LanneNix.Screens
         {
             base.Draw(gameTime, spriteBatch);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                SpriteSortMode.Immediate,
-                SaveStateMode.None,
+            spriteBatch.Begin(SpriteSortMode.Immediate,
+                BlendState.NonPremultiplied,
+                null, null, null, null,
                 ScreenManager.Instance.SpriteScale);
 
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, 

@@ -72,9 +72,9 @@ namespace LanneNix
             for (int i = 0; i < UnhealthyComponents.Count; i++)
             {
                 GameMapComponent gmc = UnhealthyComponents[i];
-                int gmcTeam = gmc.GameMapComponentAttributes.TeamId.Value;
-                int gmcInfluence = gmc.GameMapComponentAttributes.Influence.GetValue();
-                int gmcMaxInfluence = gmc.GameMapComponentAttributes.MaxInfluence;
+                TeamId gmcTeam = gmc.GameMapComponentAttributes.TeamId.Value;
+                float gmcInfluence = gmc.GameMapComponentAttributes.Influence.GetValue();
+                float gmcMaxInfluence = gmc.GameMapComponentAttributes.MaxInfluence;
 
                 Vector2 e1 = gmc.Position;
 

@@ -3,7 +3,7 @@ namespace LanneNix
     /// <summary>
     /// Attributes of an explosion
     /// </summary>
-    public class ExplosionAttributes:EngineComponentAttributes
+    public partial class ExplosionAttributes:EngineComponentAttributes
     {
         /// <summary>
         /// Current radius of the explosion

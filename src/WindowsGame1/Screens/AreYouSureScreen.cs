@@ -110,7 +110,7 @@ namespace LanneNix.Screens
             //Draw does all screens
             base.Draw(gameTime, spriteBatch);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None,
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null,
                  ScreenManager.Instance.SpriteScale);
 
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, s1, s1Pos, Color.White);

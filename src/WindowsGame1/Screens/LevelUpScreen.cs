@@ -291,7 +291,7 @@ namespace LanneNix.Screens
         {
             base.Draw(gameTime, spriteBatch);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,SpriteSortMode.Immediate,SaveStateMode.None,
+            spriteBatch.Begin(SpriteSortMode.Immediate,BlendState.NonPremultiplied,null, null, null, null,
                 ScreenManager.Instance.SpriteScale);
 
             //Stage stuff

@@ -5,7 +5,6 @@ namespace LanneNix.Screens {
   using Microsoft.Xna.Framework.GamerServices;
   using Microsoft.Xna.Framework.Graphics;
   using Microsoft.Xna.Framework.Input;
-  using Microsoft.Xna.Framework.Net;
   using Microsoft.Xna.Framework.Storage;
 
   public class Menu {

@@ -5,7 +5,6 @@ namespace LanneNix.Screens {
   using Microsoft.Xna.Framework.GamerServices;
   using Microsoft.Xna.Framework.Graphics;
   using Microsoft.Xna.Framework.Input;
-  using Microsoft.Xna.Framework.Net;
   using Microsoft.Xna.Framework.Storage;
 
   public class PauseScreen : DialogBox {
@@ -76,7 +75,7 @@ namespace LanneNix.Screens {
     }
     public override void Draw(GameTime gameTime, SpriteBatch spriteBatch) {
       base.Draw(gameTime, spriteBatch);
-      spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+      spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
       spriteBatch.DrawString(ScreenManager.Instance.MenuFont, this.titleName, this.titlePos, Color.White);
       this.menuList.Draw(gameTime, spriteBatch);
       spriteBatch.End();

@@ -8,7 +8,6 @@ namespace LanneNix {
   using Microsoft.Xna.Framework.GamerServices;
   using Microsoft.Xna.Framework.Graphics;
   using Microsoft.Xna.Framework.Input;
-  using Microsoft.Xna.Framework.Net;
   using Microsoft.Xna.Framework.Storage;
 
   public class EngineComponent {

@@ -7,7 +7,6 @@ namespace LanneNix {
   using Microsoft.Xna.Framework.Graphics;
   using Microsoft.Xna.Framework.Input;
 
-  using Microsoft.Xna.Framework.Net;
   using Microsoft.Xna.Framework.Storage;
   public class WorkEventSensorSweep : WorkEvent {
     private float sensorSizeMultiplier;

@@ -176,7 +176,7 @@ namespace LanneNix.Screens
             flipFlopValueString = FlipFlops + "";
 
             base.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
 
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, titleName, titlePos, Color.White);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, timeString, timePos, Color.White);

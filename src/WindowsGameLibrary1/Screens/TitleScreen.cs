@@ -290,7 +290,7 @@ namespace LanneNix.Screens
         }
         else if (menu == playMenu)
         {
-          if (this.menuList.GetVisibleMenuCount() == 2)
+          if (this.menuList.MenuCount() == 3)
           {
             ScreenManager.Instance.SoundManager.PlaySelect();
             TeamSelector teamSelector = new TeamSelector();
@@ -329,7 +329,7 @@ namespace LanneNix.Screens
         else if (menu == gameObjectiveMenu)
         {
           ScreenManager.Instance.SoundManager.PlaySelect();
-          TutorialScreen tutorialScreen = new TutorialScreen();
+          GameObjectiveScreen tutorialScreen = new GameObjectiveScreen();
           tutorialScreen.TitleScreen = this;
 
           TransitionScreen transitionScreen = new TransitionScreen();
@@ -362,7 +362,7 @@ namespace LanneNix.Screens
     public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
     {
       base.Draw(gameTime, spriteBatch);
-      spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+      spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
       spriteBatch.Draw(this.influenceTitle, this.titlePos, Color.White);
 
       spriteBatch.Draw(this.barracksBTexture, this.barracksBPos, null, StageAttributes.TeamBColor, rotationB, this.barracksBOrigin, 1.0f, SpriteEffects.None, 1.0f);

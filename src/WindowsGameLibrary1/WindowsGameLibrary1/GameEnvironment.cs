@@ -226,7 +226,7 @@ namespace LanneNix {
         public override void Update(GameTime gt) {
             gameTime = gt;
             if (StartTime.TotalMilliseconds == 0) {
-                StartTime = gameTime.TotalRealTime;
+                StartTime = gameTime.TotalGameTime;
             }
 
             sleepManager.Update(gameTime);
@@ -262,7 +262,7 @@ namespace LanneNix {
             }
 
             if (stageComplete) {
-                EndTime = gameTime.TotalRealTime;
+                EndTime = gameTime.TotalGameTime;
                 if (((teamACount.GetValue() == 0 && GetStageAttributes().PlayerTeam.Equals(TeamId.TEAM_B))) ||
                     ((teamBCount.GetValue() == 0 && GetStageAttributes().PlayerTeam.Equals(TeamId.TEAM_A)))
                 ) {
@@ -286,7 +286,7 @@ namespace LanneNix {
         }
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch) {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None, camera.Matrix);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, camera.Matrix);
 
             // draw each game component
             foreach (List<EngineComponent> layer in components) {

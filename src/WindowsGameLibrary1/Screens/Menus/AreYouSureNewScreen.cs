@@ -71,7 +71,7 @@ namespace LanneNix.Screens
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
             base.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, this.s1, this.s1Pos, Color.White);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, this.s2, this.s2Pos, Color.White);
             menuList.Draw(gameTime, spriteBatch);

@@ -32,7 +32,7 @@ namespace LanneNix.Screens
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
             base.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, "Thanks for playing!  Hope you enjoyed the game.", new Vector2(250, 200), Color.White);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, "Regards,", new Vector2(250, 300), Color.White);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, "Sam Porter", new Vector2(250, 400), Color.White);

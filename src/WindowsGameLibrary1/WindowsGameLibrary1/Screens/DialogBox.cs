@@ -49,7 +49,7 @@ namespace LanneNix.Screens {
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch) {
             BackgroundScreen.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.Draw(borderTexture, borderRect, Color.White);
             spriteBatch.Draw(leftBackgroundTexture, leftBackgroundRect, Color.White);
             spriteBatch.Draw(rightBackgroundTexture, rightBackgroundRect, Color.White);

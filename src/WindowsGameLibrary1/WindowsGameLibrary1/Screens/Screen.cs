@@ -81,7 +81,7 @@ namespace LanneNix.Screens {
         //
         public virtual void Update(GameTime gameTime) {}
         public virtual void Draw(GameTime gameTime, SpriteBatch spriteBatch) {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.Draw(leftBackgroundTexture, Vector2.Zero, Color.White);
             spriteBatch.Draw(rightBackgroundTexture, new Vector2(640, 0), Color.White);
             spriteBatch.Draw(lavaTexture, Vector2.Zero, Color.White);

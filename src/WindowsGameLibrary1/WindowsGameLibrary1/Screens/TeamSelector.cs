@@ -134,7 +134,7 @@ namespace LanneNix.Screens
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
             base.Draw(gameTime, spriteBatch);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, ScreenManager.Instance.SpriteScale);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, ScreenManager.Instance.SpriteScale);
             spriteBatch.DrawString(ScreenManager.Instance.MenuFont, sideString, titlePos, Color.White);            
             menuList.Draw(gameTime, spriteBatch);
             Menu selectedMenu = menuList.GetHighlightedMenu();

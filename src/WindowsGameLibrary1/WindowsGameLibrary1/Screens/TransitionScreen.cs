@@ -66,7 +66,7 @@ namespace LanneNix.Screens
                 NextScreen.Draw(gameTime, spriteBatch);
             }
             spriteBatch.Begin();
-            spriteBatch.Draw(blankTexture, blankRectangle, new Color(0, 0, 0, (byte)alpha));
+            spriteBatch.Draw(blankTexture, blankRectangle, new Color(0, 0, 0, (int)alpha));
             spriteBatch.End();
         }
     }

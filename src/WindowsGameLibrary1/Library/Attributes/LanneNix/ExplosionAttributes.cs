@@ -8,32 +8,14 @@ using Microsoft.Xna.Framework.Content;
 namespace LanneNix
 {
     [Serializable]
-    public class ExplosionAttributes : EngineComponentAttributes
+    public partial class ExplosionAttributes : EngineComponentAttributes
     {
         public ExplosionAttributes()
             : base()
         {
         }
 
-        public float MinScale
-        {
-            get;
-            set;
-        }
-
-        public float MaxScale
-        {
-            get;
-            set;
-        }
-
         public double TransitionTime
-        {
-            get;
-            set;
-        }
-
-        public float Damage
         {
             get;
             set;

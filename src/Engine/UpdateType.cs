@@ -1,0 +1,19 @@
+namespace LanneNix
+{
+    /// <summary>
+    /// The layers of GameEnvironment.Add and Remove: 0 backgrounds, 1 the stage's
+    /// fences, barriors and barracks, and the layer drawn after them.
+    /// </summary>
+    public class UpdateType
+    {
+        public const int AFTER = 2;
+    }
+
+    public class IdentificationLibrary
+    {
+        public class IdentificationCategory
+        {
+            public const int CATEGORY_RENDERER = UpdateType.AFTER;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace LanneNix
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            using (ScreenManager game = new ScreenManager())
+            {
+                game.Run();
+            }
+        }
+    }
+}
