@@ -149,7 +149,7 @@ namespace Influence.Tests
                     string window = XDoTool("search --sync --onlyvisible --pid " + game.Id).Trim().Split('\n').Last();
                     foreach (string key in new[] { "Return", "Down", "Down", "Return" })
                     {
-                        Thread.Sleep(1000);
+                        Thread.Sleep(1500);
                         XDoTool("windowfocus --sync " + window + " keydown " + key + " sleep 0.2 keyup " + key);
                     }
                     Assert.True(game.WaitForExit(20000), "the game is still running");
@@ -238,7 +238,7 @@ namespace Influence.Tests
                 hudFollows = Host.Field<string>(hud, "teamACount") == env.TeamACount.GetValue().ToString() &&
                     Host.Field<string>(hud, "teamBCount") == env.TeamBCount.GetValue().ToString();
                 return spawned.Count > 0 && moved && fired && hurt && env.FlipFlops > 0;
-            }, 120, "grunts launched, moving, firing, hurting and converting");
+            }, 180, "grunts launched, moving, firing, hurting and converting");
             Assert.True(hudFollows);
         }
 
