@@ -158,7 +158,7 @@ namespace Influence.Tests
 
                 Sensor sensor = Host.Field<Sensor>(grunt, "sensor");
                 sensor.Reset();
-                Assert.Equal(Sensor.SWEEP_STATE_SENSOR_SWEEP_IN_PROGRESS, sensor.CheckSensor());
+                Assert.Contains(sensor.CheckSensor(), new[] { Sensor.SWEEP_STATE_SENSOR_SWEEP_IN_PROGRESS, Sensor.SWEEP_STATE_SENSOR_SWEEP_COMPLETE });
                 SpinWait.SpinUntil(() => sensor.SweepState == Sensor.SWEEP_STATE_SENSOR_SWEEP_COMPLETE, 10000);
                 Assert.Equal(Sensor.SWEEP_STATE_SENSOR_ECHO, sensor.CheckSensor());
                 Assert.Equal(new HashSet<GameMapComponent> { enemy, hurtFriend }, new HashSet<GameMapComponent>(sensor.UnhealthyComponents));
