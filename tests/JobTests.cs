@@ -246,7 +246,9 @@ namespace Influence.Tests
         public void ThePlayerMovesFiresChangesWeaponAndPausesWithTheGamePad()
         {
             Host.ConnectGamePad();
-            StartStage(NewStageAttributes(true, 4));
+            StageAttributes sa = NewStageAttributes(true, 4);
+            GameEnvironment env = StartStage(sa);
+            Assert.Equal(sa.MaxTrainees, Host.Run(() => env.GetStageAttributes().MaxTrainees));
             Player player = WaitForPlayer();
             Assert.Equal(2, player.Weapons.Length);
 

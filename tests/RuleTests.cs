@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using LanneNix;
 using LanneNix.Screens;
@@ -140,6 +142,25 @@ namespace Influence.Tests
                 {
                     Assert.DoesNotContain(env.GameMap.GetCell(p).Register, gmc => wall.Contains(gmc));
                 }
+
+                // the candidates to expand stay sorted lightest first, whatever order they come in
+                Type candidateType = typeof(WorkEventTrackFinder).GetNestedType("PathCandidate", BindingFlags.NonPublic);
+                IList candidates = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(candidateType));
+                MethodInfo addToSortedList = typeof(WorkEventTrackFinder).GetMethod("AddToSortedList", BindingFlags.NonPublic | BindingFlags.Instance);
+                foreach (float weight in new[] { 1f, 3f, 5f, 0.5f, 4f, 2f })
+                {
+                    object candidate = Activator.CreateInstance(candidateType);
+                    candidateType.GetProperty("WeightSum").SetValue(candidate, weight);
+                    if (candidates.Count == 0)
+                    {
+                        candidates.Add(candidate);
+                    }
+                    else
+                    {
+                        addToSortedList.Invoke(trackFinder, new[] { candidate, candidates });
+                    }
+                }
+                Assert.Equal(new[] { 0.5f, 1f, 2f, 3f, 4f, 5f }, candidates.Cast<object>().Select(c => (float)candidateType.GetProperty("WeightSum").GetValue(c)));
             });
         }
 
@@ -258,6 +279,13 @@ namespace Influence.Tests
                 MapCell cell = env.GameMap.GetCell(new Vector2(1210, 310));
                 barrior.GameMapComponentAttributes.Influence.SetValue(-1);
                 Assert.DoesNotContain(barrior, cell.Register);
+
+                // an attribute set to nothing tells its listeners
+                GameAttribute<WeaponAttributes> weapon = new GameAttribute<WeaponAttributes>() { Value = new WeaponAttributes() };
+                bool told = false;
+                weapon.AddObjectListener((oldValue, newValue) => told = newValue == null);
+                weapon.Value = null;
+                Assert.True(told);
             });
         }
 
@@ -278,10 +306,15 @@ namespace Influence.Tests
                 for (now = 10; now <= 500; now += 10)
                 {
                     sleepManager.Update(new GameTime(TimeSpan.FromMilliseconds(now), TimeSpan.FromMilliseconds(10)));
-                    Thread.Sleep(5);
+                    if (now == 10)
+                    {
+                        // slept while the others are being sorted
+                        sleepManager.Sleep(50, () => { woken.Add("60"); wokenAt.Add(now); });
+                    }
+                    SpinWait.SpinUntil(() => !Host.Field<bool>(sleepManager, "isWorking"), 10000);
                 }
-                Assert.Equal(new[] { "100", "200", "300" }, woken);
-                Assert.True(wokenAt[0] > 100 && wokenAt[1] > 200 && wokenAt[2] > 300);
+                Assert.Equal(new[] { "60", "100", "200", "300" }, woken);
+                Assert.Equal(new double[] { 70, 110, 210, 310 }, wokenAt);
             });
         }
 
@@ -301,6 +334,12 @@ namespace Influence.Tests
             move.Execute();
             Assert.Equal(new Vector2(100, 0), move.NewPosition);
 
+            // past a way point, the rest of the step goes on from it
+            move.Position = Vector2.Zero;
+            move.Track = new List<Vector2> { new Vector2(30, 40), new Vector2(30, 0) };
+            move.Execute();
+            Assert.Equal(new Vector2(30, 20), move.NewPosition);
+
             move.Position = new Vector2(10, 0);
             move.Track = new List<Vector2> { new Vector2(100, 0) };
             move.GameTime = new GameTime(TimeSpan.FromSeconds(2), TimeSpan.Zero);
@@ -316,14 +355,18 @@ namespace Influence.Tests
                 NewStage();
                 TeamCommunicator a = env.GetTeamCommunicator(TeamId.TEAM_A);
                 Barracks enemyBarracks = a.EnemyBarracks.Single();
-                foreach (TeamOrder order in new[] { TeamOrder.FIND_A_FIGHT, TeamOrder.GUARD_BARRACKS, TeamOrder.ATTACK_ENEMY_BARRACKS })
+                Barracks ownBarracks = a.AlliBarracks.Single();
+                foreach (TeamOrder order in new[] { TeamOrder.FIND_A_FIGHT, TeamOrder.ATTACK_ENEMY_BARRACKS })
                 {
                     a.TeamOrder = order;
                     Assert.Equal(enemyBarracks.Position, a.GetOrderPosition(null));
                 }
 
+                // guards stay at their own barracks
+                a.TeamOrder = TeamOrder.GUARD_BARRACKS;
+                Assert.Equal(ownBarracks.Position, a.GetOrderPosition(null));
+
                 // a barracks that changes side becomes the enemy's
-                Barracks ownBarracks = a.AlliBarracks.Single();
                 ownBarracks.GameMapComponentAttributes.Influence.SetValue(-1);
                 Assert.Empty(a.AlliBarracks);
                 Assert.Contains(ownBarracks, a.EnemyBarracks);

@@ -17,6 +17,7 @@ namespace LanneNix
         private int yPixelsPerCell;
         private MapCell[][] cell;
         private Hashtable cellIndices;
+        private Random random = new Random();
 
         public int CellCountWidth
         {
@@ -44,8 +45,7 @@ namespace LanneNix
 
         public Vector2 GetRandomMapPosition()
         {
-            Random r = new Random();
-            return new Vector2((float)r.NextDouble() * XPixelsPerCell * CellCountWidth, (float)r.NextDouble() * YPixelsPerCell * CellCountHeight);
+            return new Vector2((float)random.NextDouble() * XPixelsPerCell * CellCountWidth, (float)random.NextDouble() * YPixelsPerCell * CellCountHeight);
         }
 
         public GameMap(int mapPixelWidth, int mapPixelHeight, 

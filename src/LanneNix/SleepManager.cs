@@ -77,9 +77,20 @@ namespace LanneNix
                     List<SleepEntity> swap = activeSleepList;
                     activeSleepList = workerSleepList;
                     workerSleepList = swap;
-                    isWorking = true;
-                    sortWorkEvent.List = workerSleepList;
-                    Worker.AddHighPriorityRequest(sortWorkRequest);
+                    if (activeSleepList.Count > 0)
+                    {
+                        // the sorted list is back: what was slept meanwhile joins it, and is sorted with it next
+                        activeSleepListSizeChange = workerSleepList.Count > 0;
+                        activeSleepList.AddRange(workerSleepList);
+                        workerSleepList.Clear();
+                    }
+                    else
+                    {
+                        activeSleepListSizeChange = false;
+                        isWorking = true;
+                        sortWorkEvent.List = workerSleepList;
+                        Worker.AddHighPriorityRequest(sortWorkRequest);
+                    }
                 }
             }
         }

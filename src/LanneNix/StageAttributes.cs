@@ -89,6 +89,10 @@ namespace LanneNix
                 BarriorAttributes.CopyTo(c.BarriorAttributes);
                 BackgroundAttributes.CopyTo(c.BackgroundAttributes);
                 c.BarriorCount = BarriorCount;
+                c.StageNumber = StageNumber;
+                c.StageLevel = StageLevel;
+                c.MaxTrainees = MaxTrainees;
+                c.PlayerLevel = PlayerLevel;
                 c.Complete.Value = Complete.Value;
                 c.PlayerTeam = PlayerTeam;
                 c.PlayerA1Texture = PlayerA1Texture;

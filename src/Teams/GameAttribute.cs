@@ -32,7 +32,7 @@ namespace LanneNix
                 T oldValue = this.obj;
                 this.obj = value;
 
-                if (oldValue != null && obj.Equals(oldValue))
+                if (oldValue != null && obj != null && obj.Equals(oldValue))
                 {
                     return;
                 }

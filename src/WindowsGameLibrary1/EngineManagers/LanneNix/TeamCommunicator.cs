@@ -315,7 +315,7 @@ namespace LanneNix
             }
             else if (teamOrder.Equals(TeamOrder.GUARD_BARRACKS))
             {
-                return this.EnemyBarracks.First().Position;
+                return this.AlliBarracks.First().Position;
             }
             else
             {

@@ -73,6 +73,10 @@ namespace LanneNix
                 Vector2 currentPosition = position;
                 
                 float newDistanceToTravel = IdentifyNewPreviousWayPoint(currentPosition, distanceToTravel);
+                if (previousWayPointIndex != oldPreviousWayPointIndex)
+                {
+                    currentPosition = track[previousWayPointIndex]; // the rest of the distance goes on from the way point passed
+                }
                 Vector2 previousWayPoint = track[previousWayPointIndex - 1];
 
                 FindNewPosition(currentPosition, previousWayPoint, newDistanceToTravel, ref newPosition);

@@ -450,7 +450,7 @@ namespace LanneNix
                 }
                 if (low == high)
                 {
-                    index = low + 1;
+                    index = pc.CompareTo(pathCandidates[low]) > 0 ? low + 1 : low;
                     added = true;
                 }
                 else if (low > high)
