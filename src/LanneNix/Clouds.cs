@@ -1,12 +1,18 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
 namespace LanneNix
 {
-    public class CloudsAttributes : EngineComponentAttributes
+    public class Clouds : EngineComponent
     {
-        public CloudsAttributes() : base() { }
-
-        protected override EngineComponentAttributes ConstructObject()
+        public Clouds()
         {
-            return new CloudsAttributes();
         }
     }
+    
 }
