@@ -8,12 +8,4 @@ namespace LanneNix
     {
         public const int AFTER = 2;
     }
-
-    public class IdentificationLibrary
-    {
-        public class IdentificationCategory
-        {
-            public const int CATEGORY_RENDERER = UpdateType.AFTER;
-        }
-    }
 }

@@ -30,7 +30,7 @@ namespace LanneNix
                 }
                 else if (value != null)
                 {
-                    GameEnvironment.GetInstance().Add(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, IdentificationLibrary.IdentificationCategory.CATEGORY_RENDERER);
+                    GameEnvironment.GetInstance().Add(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, UpdateType.AFTER);
                 }
 
                 target = value;
@@ -43,7 +43,7 @@ namespace LanneNix
                 }
                 else
                 {
-                    GameEnvironment.GetInstance().Remove(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, IdentificationLibrary.IdentificationCategory.CATEGORY_RENDERER);
+                    GameEnvironment.GetInstance().Remove(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, UpdateType.AFTER);
                     target = null;
                 }
             }
@@ -56,7 +56,7 @@ namespace LanneNix
 
         public void TargetDisposed(EngineComponent ec)
         {
-            GameEnvironment.GetInstance().Remove(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, IdentificationLibrary.IdentificationCategory.CATEGORY_RENDERER);
+            GameEnvironment.GetInstance().Remove(this, new GameAttribute<TeamId>() { Value = TeamId.TEAM_NEUTRAL }, UpdateType.AFTER);
             target.RemovePositionListener(TargetPositionChanged);
             target = null;
         }
