@@ -154,40 +154,40 @@ namespace LanneNix
 
             if (weaponType.Equals(WeaponType.WEAPON_TYPE_RIFLE))
             {
-                GruntAttributes r = barracks[0].TraineeAttributes;
+                GruntAttributes rifleTrainee = barracks[0].TraineeAttributes;
                 this.launcher.Attributes.Textures[0] = barracks[0].TraineeLauncher.Textures[0];
                 traineeAttributes.TeamId.Value = this.Attributes.TeamId.Value;
-                traineeAttributes.Textures[0] = r.Textures[0];
+                traineeAttributes.Textures[0] = rifleTrainee.Textures[0];
                 traineeAttributes.TeamId.Value = this.Attributes.TeamId.Value;
-                traineeAttributes.WeaponAttributes.Value.Textures[0] = r.WeaponAttributes.Value.Textures[0];
+                traineeAttributes.WeaponAttributes.Value.Textures[0] = rifleTrainee.WeaponAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0] =
-                    r.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    rifleTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    r.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    rifleTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
             else if (weaponType.Equals(WeaponType.WEAPON_TYPE_ROCKET_LAUNCHER))
             {
-                GruntAttributes ra = barracks[1].TraineeAttributes;
+                GruntAttributes rocketTrainee = barracks[1].TraineeAttributes;
                 this.launcher.Attributes.Textures[0] = barracks[1].TraineeLauncher.Textures[0];
-                traineeAttributes.Textures[0] = ra.Textures[0];
+                traineeAttributes.Textures[0] = rocketTrainee.Textures[0];
                 traineeAttributes.TeamId.Value = this.Attributes.TeamId.Value;
-                traineeAttributes.WeaponAttributes.Value.Textures[0] = ra.WeaponAttributes.Value.Textures[0];
+                traineeAttributes.WeaponAttributes.Value.Textures[0] = rocketTrainee.WeaponAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0] =
-                    ra.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    rocketTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    ra.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    rocketTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
             else if (weaponType.Equals(WeaponType.WEAPON_TYPE_GRENADE_LAUNCHER))
             {
-                GruntAttributes rla = barracks[2].TraineeAttributes;
+                GruntAttributes grenadeTrainee = barracks[2].TraineeAttributes;
                 this.launcher.Attributes.Textures[0] = barracks[2].TraineeLauncher.Textures[0];
-                traineeAttributes.Textures[0] = rla.Textures[0];
+                traineeAttributes.Textures[0] = grenadeTrainee.Textures[0];
                 traineeAttributes.TeamId.Value = this.Attributes.TeamId.Value;
-                traineeAttributes.WeaponAttributes.Value.Textures[0] = rla.WeaponAttributes.Value.Textures[0];
+                traineeAttributes.WeaponAttributes.Value.Textures[0] = grenadeTrainee.WeaponAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0] =
-                    rla.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    grenadeTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    rla.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    grenadeTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
         }
 

@@ -308,30 +308,30 @@ namespace LanneNix
 
             if (weaponType.Equals(WeaponType.WEAPON_TYPE_RIFLE))
             {
-                GruntAttributes r = barracks[0].TraineeAttributes;
-                weaponAttributes.Textures[0] = r.WeaponAttributes.Value.Textures[0];
+                GruntAttributes rifleTrainee = barracks[0].TraineeAttributes;
+                weaponAttributes.Textures[0] = rifleTrainee.WeaponAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.Textures[0] =
-                    r.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    rifleTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    r.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    rifleTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
             else if (weaponType.Equals(WeaponType.WEAPON_TYPE_ROCKET_LAUNCHER))
             {
-                GruntAttributes ra = barracks[1].TraineeAttributes;
-                weaponAttributes.Textures[0] = ra.WeaponAttributes.Value.Textures[0];
+                GruntAttributes rocketTrainee = barracks[1].TraineeAttributes;
+                weaponAttributes.Textures[0] = rocketTrainee.WeaponAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.Textures[0] =
-                    ra.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    rocketTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    ra.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    rocketTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
             else if (weaponType.Equals(WeaponType.WEAPON_TYPE_GRENADE_LAUNCHER))
             {
-                GruntAttributes rla = barracks[2].TraineeAttributes;
-                weaponAttributes.Textures[0] = rla.WeaponAttributes.Value.Textures[0];
+                GruntAttributes grenadeTrainee = barracks[2].TraineeAttributes;
+                weaponAttributes.Textures[0] = grenadeTrainee.WeaponAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.Textures[0] =
-                    rla.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
+                    grenadeTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
                 weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] =
-                    rla.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
+                    grenadeTrainee.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
             }
         }
 

@@ -13,9 +13,9 @@ namespace LanneNix {
     private Matrix matrix;
     private float halfViewPortX;
     private float halfViewPortY;
-    private Vector2 ov;
+    private Vector2 center;
     public Camera() {
-      this.ov = new Vector2();
+      this.center = new Vector2();
     }
     public Vector2 MapSize { get; set; }
     public Matrix Matrix { get { return this.matrix; } }
@@ -45,8 +45,8 @@ namespace LanneNix {
         py = this.halfViewPortY;
       }
       this.matrix *= Matrix.CreateTranslation(-px + this.halfViewPortX, -py + this.halfViewPortY, 0);
-      this.ov.X = px;
-      this.ov.Y = py;
+      this.center.X = px;
+      this.center.Y = py;
     }
     public void GameComponentPositionChange(Vector2 oldValue, Vector2 newValue) {
       float px = newValue.X;
@@ -64,9 +64,9 @@ namespace LanneNix {
       else if(py - this.halfViewPortY < 0) {
         py = this.halfViewPortY;
       }
-      this.matrix *= Matrix.CreateTranslation(this.ov.X - px, this.ov.Y - py, 0);
-      this.ov.X = px;
-      this.ov.Y = py;
+      this.matrix *= Matrix.CreateTranslation(this.center.X - px, this.center.Y - py, 0);
+      this.center.X = px;
+      this.center.Y = py;
     }
   }
 }

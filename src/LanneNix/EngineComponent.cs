@@ -20,14 +20,14 @@ namespace LanneNix {
     // just called.
     private Vector2 centerPosition;
     private Vector2 overlap;
-    private List<PositionChanged> positionButler;
+    private List<PositionChanged> positionListeners;
     private Behavior behavior;
     private List<DisposeEvent> disposeListeners;
     protected GameEnvironment gameEnvironment;
     protected float RotationConstant = 0.00001f;
     
     public EngineComponent() {
-      positionButler = new List<PositionChanged>(); positionButler.Capacity = 3;
+      positionListeners = new List<PositionChanged>(); positionListeners.Capacity = 3;
       position = Vector2.Zero;
       overlap = Vector2.Zero;
       rotation = 0;
@@ -87,10 +87,10 @@ namespace LanneNix {
     // ==================================================
     // ==================================================
     public void AddPositionListener(PositionChanged vpc) {
-      this.positionButler.Add(vpc);
+      this.positionListeners.Add(vpc);
     }
     public void RemovePositionListener(PositionChanged vpc) {
-      this.positionButler.Remove(vpc);
+      this.positionListeners.Remove(vpc);
     }
     // ==================================================
     // ==================================================
@@ -111,8 +111,8 @@ namespace LanneNix {
       if(VerifyPositionChange(pos)) {
         Vector2 oldValue = this.position;
         this.position = pos;
-        for(int idx = 0; idx < this.positionButler.Count; idx++) {
-          PositionChanged pc = this.positionButler[idx];
+        for(int idx = 0; idx < this.positionListeners.Count; idx++) {
+          PositionChanged pc = this.positionListeners[idx];
           pc.Invoke(oldValue, this.position);
         }
         return true;

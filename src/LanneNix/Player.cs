@@ -145,16 +145,16 @@ namespace LanneNix
     {
       base.UpdateTextures();
 
-      StageAttributes saves = GameEnvironment.Instance.GetStageAttributes();
+      StageAttributes stageAttributes = GameEnvironment.Instance.GetStageAttributes();
       WeaponAttributes[] playerWeaponsAttributes = this.PlayerAttributes.WeaponAttributes.Value;
       BarracksAttributes[] barracksAttributes;
       if (this.Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
       {
-        barracksAttributes = saves.TeamAAttributes.BarracksAttributes.Value;
+        barracksAttributes = stageAttributes.TeamAAttributes.BarracksAttributes.Value;
       }
       else
       {
-        barracksAttributes = saves.TeamBAttributes.BarracksAttributes.Value;
+        barracksAttributes = stageAttributes.TeamBAttributes.BarracksAttributes.Value;
       }
 
       foreach (Weapon weapon in this.Weapons)
@@ -167,11 +167,11 @@ namespace LanneNix
           GruntAttributes traineeAttributes = barracksAttributes[0].TraineeAttributes;
           if (this.Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
           {
-            weaponAttributes.Textures[0] = saves.PlayerA1Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerA1Texture;
           }
           else
           {
-            weaponAttributes.Textures[0] = saves.PlayerB1Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerB1Texture;
           }
           weaponAttributes.ProjectileAttributes.Value.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
           weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
@@ -181,11 +181,11 @@ namespace LanneNix
           GruntAttributes traineeAttributes = barracksAttributes[1].TraineeAttributes;
           if (this.Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
           {
-            weaponAttributes.Textures[0] = saves.PlayerA2Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerA2Texture;
           }
           else
           {
-            weaponAttributes.Textures[0] = saves.PlayerB2Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerB2Texture;
           }
           weaponAttributes.ProjectileAttributes.Value.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
           weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
@@ -195,11 +195,11 @@ namespace LanneNix
           GruntAttributes traineeAttributes = barracksAttributes[2].TraineeAttributes;
           if (this.Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
           {
-            weaponAttributes.Textures[0] = saves.PlayerA3Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerA3Texture;
           }
           else
           {
-            weaponAttributes.Textures[0] = saves.PlayerB3Texture;
+            weaponAttributes.Textures[0] = stageAttributes.PlayerB3Texture;
           }
           weaponAttributes.ProjectileAttributes.Value.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Textures[0];
           weaponAttributes.ProjectileAttributes.Value.ExplosionAttributes.Textures[0] = traineeAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Textures[0];
@@ -209,16 +209,16 @@ namespace LanneNix
 
     protected override bool IsAcceptableCellMate(GameMapComponent gmc)
     {
-      TeamId gnmc = gmc.GameMapComponentAttributes.TeamId.Value;
-      if (gnmc.Equals(TeamId.TEAM_LIVE_MUNITION))
+      TeamId gmcTeamId = gmc.GameMapComponentAttributes.TeamId.Value;
+      if (gmcTeamId.Equals(TeamId.TEAM_LIVE_MUNITION))
       {
-        Projectile midget = (Projectile)gmc;
-        if (midget.Parent == this)
+        Projectile projectile = (Projectile)gmc;
+        if (projectile.Parent == this)
         {
           return true;
         }
       }
-      else if (gnmc.Equals(TeamId.TEAM_NEUTRAL))
+      else if (gmcTeamId.Equals(TeamId.TEAM_NEUTRAL))
       {
         return base.IsAcceptableCellMate(gmc);
       }

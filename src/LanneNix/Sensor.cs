@@ -99,7 +99,7 @@ namespace LanneNix
                     UnhealthyComponents.Clear();
 
                     grunt.GameMapComponentAttributes.Influence.GetValue();
-                    TeamId grantTeamId = grunt.GameMapComponentAttributes.TeamId.Value;
+                    TeamId gruntTeamId = grunt.GameMapComponentAttributes.TeamId.Value;
                     foreach (MapCell mc in sensorSweep.SensedCells)
                     {
                         List<GameMapComponent> list = mc.Register;
@@ -112,15 +112,15 @@ namespace LanneNix
                                 float gmcInfluence = gmc.GameMapComponentAttributes.Influence.GetValue();
                                 float gmcMaxInfluence = gmc.GameMapComponentAttributes.MaxInfluence;
                                 
-                                if (gmcTeamId.Equals(grantTeamId) && gmcInfluence < gmcMaxInfluence && !uniqueComponents.Get(gmc.Id)) {
+                                if (gmcTeamId.Equals(gruntTeamId) && gmcInfluence < gmcMaxInfluence && !uniqueComponents.Get(gmc.Id)) {
                                     uniqueComponents.Set(gmc.Id, true);
                                     UnhealthyComponents.Add(gmc);
                                 }
-                                else if (!gmcTeamId.Equals(grantTeamId) && !uniqueComponents.Get(gmc.Id)) {
+                                else if (!gmcTeamId.Equals(gruntTeamId) && !uniqueComponents.Get(gmc.Id)) {
                                     uniqueComponents.Set(gmc.Id, true);
                                     UnhealthyComponents.Add(gmc);
                                 }
-                                else if (gmcTeamId.Equals(grantTeamId) && !uniqueComponents.Get(gmc.Id)) {
+                                else if (gmcTeamId.Equals(gruntTeamId) && !uniqueComponents.Get(gmc.Id)) {
                                     uniqueComponents.Set(gmc.Id, true);
                                     HealthyComponents.Add(gmc);
                                 }

@@ -61,12 +61,12 @@ namespace LanneNix {
       Vector2 positionChange = thisGamePadState.ThumbSticks.Left;
       if(!positionChange.Equals(Vector2.Zero)) { // are we even being told to move?
         float maxPlayerSpeed = this.Player.GameMapComponentAttributes.Speed;
-        float fps = (float)GameEnvironment.Instance.GameTime.ElapsedGameTime.TotalMilliseconds;
+        float elapsedMilliseconds = (float)GameEnvironment.Instance.GameTime.ElapsedGameTime.TotalMilliseconds;
         Vector2 newPosition = new Vector2();
         newPosition.X = this.Player.Position.X;
         newPosition.Y = this.Player.Position.Y;
-        newPosition.Y -= positionChange.Y * maxPlayerSpeed * fps;
-        newPosition.X += positionChange.X * maxPlayerSpeed * fps;
+        newPosition.Y -= positionChange.Y * maxPlayerSpeed * elapsedMilliseconds;
+        newPosition.X += positionChange.X * maxPlayerSpeed * elapsedMilliseconds;
         this.MoveOrder = true;
         this.MovePosition = newPosition;
       }

@@ -52,10 +52,10 @@ namespace LanneNix.Screens
             if (selectedMenu == this.yesMenu)
             {
                 ScreenManager.Instance.SoundManager.PlaySelect();
-                TeamSelector m = new TeamSelector();
+                TeamSelector teamSelector = new TeamSelector();
                 TransitionScreen ts = new TransitionScreen();
                 ts.PreviousScreen = this;
-                ts.NextScreen = m;
+                ts.NextScreen = teamSelector;
                 ScreenManager.Instance.CurrentScreen = ts;
             }
             else if (selectedMenu == this.noMenu || this.menuList.Input.BButton)

@@ -22,13 +22,13 @@ namespace LanneNix.Screens
         private int highlightedMenuIndex;
 
 
-        public bool UpdateDownOn
+        public bool UpDownOn
         {
             get;
             set;
         }
 
-        public bool LefRightOn
+        public bool LeftRightOn
         {
             get;
             set;
@@ -40,8 +40,8 @@ namespace LanneNix.Screens
             menus = new List<Menu>();
 
             this.Offset = new Vector2(0.0f, 50.0f);
-            this.UpdateDownOn = true;
-            this.LefRightOn = false;
+            this.UpDownOn = true;
+            this.LeftRightOn = false;
         }
 
         public float GetWidth()
@@ -107,7 +107,7 @@ namespace LanneNix.Screens
         public Menu GetSelectedMenu()
         {
             input.Update();
-            if (this.UpdateDownOn)
+            if (this.UpDownOn)
             {
                 if (input.MoveDown)
                 {
@@ -120,7 +120,7 @@ namespace LanneNix.Screens
                     highlightedMenuIndex--;
                 }
             }
-            else if (this.LefRightOn)
+            else if (this.LeftRightOn)
             { 
                 if (input.MoveRight)
                 {

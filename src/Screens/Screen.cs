@@ -16,7 +16,7 @@ namespace LanneNix.Screens {
         protected Rectangle aButtonRec;
         private Rectangle bButtonRec;
         protected Vector2 selPos;
-        private Vector2 bacPos;
+        private Vector2 backPos;
 
         public Screen() {
             leftBackgroundTexture = ScreenManager.Instance.ContentManager.Load<Texture2D>("LeftBackground");
@@ -43,9 +43,9 @@ namespace LanneNix.Screens {
             bButtonRec.Height = 32;
 
             // position the button text relative to the button
-            bacPos = new Vector2();
-            bacPos.X = bButtonRec.X + 50;
-            bacPos.Y = aButtonRec.Y;
+            backPos = new Vector2();
+            backPos.X = bButtonRec.X + 50;
+            backPos.Y = aButtonRec.Y;
 
             AString = "Select";
             BButtonEnabled = false;
@@ -95,7 +95,7 @@ namespace LanneNix.Screens {
             // if we are to draw the B button do so
             if (BButtonEnabled) {
                 spriteBatch.Draw(bButtonTexture, bButtonRec, Color.White);
-                spriteBatch.DrawString(ScreenManager.Instance.MenuFont, "Back", bacPos, Color.White);
+                spriteBatch.DrawString(ScreenManager.Instance.MenuFont, "Back", backPos, Color.White);
             }
 
             spriteBatch.End();

@@ -49,8 +49,8 @@ namespace LanneNix.Screens
             menuList.TopPosition = new Vector2(ScreenManager.Instance.Viewport.X + 50, 200);
             menuList.Offset = new Vector2(ScreenManager.Instance.Viewport.Y +
                 ScreenManager.Instance.Viewport.Width - menuList.GetWidth() - 164, 0);
-            menuList.UpdateDownOn = false;
-            menuList.LefRightOn = true;
+            menuList.UpDownOn = false;
+            menuList.LeftRightOn = true;
             this.BButtonEnabled = true;
             this.AButtonEnabled = true;
             titlePos = new Vector2(ScreenManager.Instance.VP.Width / 2f - ScreenManager.Instance.MenuFont.MeasureString(sideString).X / 2, ScreenManager.Instance.Viewport.Y);

@@ -31,8 +31,8 @@ namespace LanneNix.Screens
                 startTime = (float)gameTime.TotalGameTime.TotalMilliseconds;
                 return;
             }
-            float TicksElapsed = (float)gameTime.TotalGameTime.TotalMilliseconds;            
-            float timeElapsed = TicksElapsed - startTime;
+            float currentTime = (float)gameTime.TotalGameTime.TotalMilliseconds;            
+            float timeElapsed = currentTime - startTime;
             float incrementAmount = (timeElapsed / transitionTime) * 255f;
             if (!previousTransitionComplete)
             {
@@ -41,7 +41,7 @@ namespace LanneNix.Screens
                 {
                     previousTransitionComplete = true;
                     alpha = 255f;
-                    startTime = TicksElapsed;
+                    startTime = currentTime;
                 }
             }
             else

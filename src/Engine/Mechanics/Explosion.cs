@@ -58,7 +58,7 @@ namespace LanneNix
         /// radius
         /// </summary>
         private System.Collections.BitArray uniqueComponents;
-        private Vector2 ori;
+        private Vector2 origin;
 
         /// <summary>
         /// Constructor
@@ -74,7 +74,7 @@ namespace LanneNix
             this.affectedObjects.Capacity = 20;
             this.uniqueComponents = new System.Collections.BitArray(IdFactory.MAX_ID_COUNT);
 
-            ori = new Vector2();
+            origin = new Vector2();
         }
 
         public override void  Dispose()
@@ -107,9 +107,9 @@ namespace LanneNix
         {
             base.Initialize(a);
             this.firstTime = true;
-            ori.X=this.Attributes.Size.X/2;
-            ori.Y = this.Attributes.Size.Y / 2;
-            this.Origin = ori;
+            origin.X=this.Attributes.Size.X/2;
+            origin.Y = this.Attributes.Size.Y / 2;
+            this.Origin = origin;
             this.affectedObjects.Clear();
             Attributes.Scale = 0;
         }
