@@ -159,10 +159,10 @@ namespace LanneNix
         {
             switch (this.sensor.CheckSensor())
             {
-                case 3:
+                case Sensor.SWEEP_STATE_SENSOR_ECHO:
                     SensedTargets();
                     break;
-                case 4:
+                case Sensor.SWEEP_STATE_SENSOR_NO_ECHO:
                     this.trackFinder.DestinationPosition =
                         GameEnvironment.GetInstance().GetTeamCommunicator(this.GameMapComponentAttributes.TeamId.Value).GetOrderPosition(this);
                     this.trackFinder.DestinationOrigin =
@@ -249,7 +249,7 @@ namespace LanneNix
 
         public void MoveOnTrackComplete()
         {
-            if (this.sensor.CheckSensor() == 3)
+            if (this.sensor.CheckSensor() == Sensor.SWEEP_STATE_SENSOR_ECHO)
             {
                 SensedTargets();
             }
