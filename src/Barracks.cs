@@ -37,7 +37,7 @@ namespace LanneNix
             factory = GameEnvironment.Instance.Factory;
             this.launcher = factory.CreateLauncher(this.BarracksAttributes.TraineeLauncher, this.Position);
             Color newColor = this.launcher.Attributes.Color;
-            newColor.A = (byte)(0);
+            newColor.A = 0;
             this.launcher.Attributes.Color = newColor;
             this.launcher.SetPosition(this.Position);
             this.launcher.AddToEnvironment();
@@ -84,7 +84,7 @@ namespace LanneNix
             }
 
             Color color = launcher.Attributes.Color;
-            color.A = (byte)(0);
+            color.A = 0;
             this.launcher.Attributes.Color = color;
             this.startTime = (float)GameEnvironment.Instance.GameTime.TotalGameTime.TotalMilliseconds;
         }

@@ -143,7 +143,7 @@ namespace LanneNix
             {
                 this.Dispose();
                 this.Behavior = new Behavior();
-                Explosion e = (Explosion)GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
+                Explosion e = GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
                 e.Initialize(this.Position, ownerTeamId, WeaponType);
                 e.AddToEnvironment();
             }
@@ -186,7 +186,7 @@ namespace LanneNix
                     this.Dispose();
                     if (!ProjectileAttributes.ExplodeOnContact)
                     {
-                        Explosion e = (Explosion)GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
+                        Explosion e = GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
                         e.Initialize(moveOnTrack.NewPosition, ownerTeamId, WeaponType);
                         e.AddToEnvironment();
                     }
@@ -195,7 +195,7 @@ namespace LanneNix
             else
             {
                 this.Dispose();
-                Explosion e = (Explosion)GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
+                Explosion e = GameEnvironment.Instance.Factory.CreateExplosion(ProjectileAttributes.ExplosionAttributes);
                 e.Initialize(moveOnTrack.NewPosition, ownerTeamId, WeaponType);
                 e.AddToEnvironment();
             }    

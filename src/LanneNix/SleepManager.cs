@@ -136,7 +136,7 @@ namespace LanneNix
 
             public SleepEntity New()
             {
-                return (SleepEntity)cache.Dequeue();
+                return cache.Dequeue();
             }
         }
     }

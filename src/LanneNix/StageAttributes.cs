@@ -1063,25 +1063,25 @@ namespace LanneNix
                     }
 
                     BarracksAttributes barracksAttributes = selectedTeam.BarracksAttributes.Value[barracksAttributeId];
-                    barracksAttributes.MaxInfluence = tempBarracksAttributes.MaxInfluence + (tempBarracksAttributes.MaxInfluence * (float)barracksAttributeId);
-                    barracksAttributes.MaxInfluence += (float)((float)this.PlayerLevel.Resistance * percentage * barracksAttributes.MaxInfluence);
+                    barracksAttributes.MaxInfluence = tempBarracksAttributes.MaxInfluence + (tempBarracksAttributes.MaxInfluence * barracksAttributeId);
+                    barracksAttributes.MaxInfluence += (float)(this.PlayerLevel.Resistance * percentage * barracksAttributes.MaxInfluence);
                     barracksAttributes.Influence.SetValue(barracksAttributes.MaxInfluence);
                     barracksAttributes.MaxTraineeCount += 1;
                     barracksAttributes.Speed = tempBarracksAttributes.Speed;
-                    barracksAttributes.Speed -= (float)((float)this.PlayerLevel.Speed * percentage * barracksAttributes.Speed);
+                    barracksAttributes.Speed -= (float)(this.PlayerLevel.Speed * percentage * barracksAttributes.Speed);
 
                     if (barracksAttributes.Speed < 1000)
                     {
                         barracksAttributes.Speed = 1000;
                     }
 
-                    barracksAttributes.TraineeAttributes.MaxInfluence = tempBarracksAttributes.TraineeAttributes.MaxInfluence + (tempBarracksAttributes.TraineeAttributes.MaxInfluence * (float)barracksAttributeId);
-                    barracksAttributes.TraineeAttributes.MaxInfluence += (float)((float)this.PlayerLevel.Resistance * percentage * barracksAttributes.TraineeAttributes.MaxInfluence);
+                    barracksAttributes.TraineeAttributes.MaxInfluence = tempBarracksAttributes.TraineeAttributes.MaxInfluence + (tempBarracksAttributes.TraineeAttributes.MaxInfluence * barracksAttributeId);
+                    barracksAttributes.TraineeAttributes.MaxInfluence += (float)(this.PlayerLevel.Resistance * percentage * barracksAttributes.TraineeAttributes.MaxInfluence);
                     barracksAttributes.TraineeAttributes.Influence.SetValue(barracksAttributes.TraineeAttributes.MaxInfluence);
                     barracksAttributes.TraineeLauncher.Speed = tempBarracksAttributes.TraineeLauncher.Speed;
-                    barracksAttributes.TraineeLauncher.Speed += (float)((float)this.PlayerLevel.Speed * percentage * (float)barracksAttributes.TraineeLauncher.Speed);
+                    barracksAttributes.TraineeLauncher.Speed += (float)(this.PlayerLevel.Speed * percentage * (float)barracksAttributes.TraineeLauncher.Speed);
                     barracksAttributes.TraineeAttributes.Speed = tempBarracksAttributes.TraineeAttributes.Speed;
-                    barracksAttributes.TraineeAttributes.Speed += (float)((float)this.PlayerLevel.Speed * percentage * barracksAttributes.TraineeAttributes.Speed);
+                    barracksAttributes.TraineeAttributes.Speed += (float)(this.PlayerLevel.Speed * percentage * barracksAttributes.TraineeAttributes.Speed);
 
                      if (barracksAttributes.TraineeAttributes.Type.Value.Equals(GameMapComponentType.GAME_MAP_COMPONENT_TYPE_GRUNT))
                     {
@@ -1091,38 +1091,38 @@ namespace LanneNix
                         if (barracksAttributeId == 0)
                         {
                             gruntAttributes.WeaponAttributes.Value.ChargeTime = tempGruntAttributes.WeaponAttributes.Value.ChargeTime;
-                                gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)((float)this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
+                                gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)(this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
                             if (gruntAttributes.WeaponAttributes.Value.ChargeTime < 50) { gruntAttributes.WeaponAttributes.Value.ChargeTime = 50; }
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)((float)this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)(this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)((float)this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)(this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)(this.PlayerLevel.Enticer * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
                         }
                         else if (barracksAttributeId == 1)
                         {
                             gruntAttributes.WeaponAttributes.Value.ChargeTime = tempGruntAttributes.WeaponAttributes.Value.ChargeTime;
-                            gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)((float)this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
+                            gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)(this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
                             if (gruntAttributes.WeaponAttributes.Value.ChargeTime < 50) { gruntAttributes.WeaponAttributes.Value.ChargeTime = 50; }
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)((float)this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)(this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)((float)this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)(this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)(this.PlayerLevel.Persuader * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
                         }
                         else if (barracksAttributeId == 2)
                         {
                             gruntAttributes.WeaponAttributes.Value.ChargeTime = tempGruntAttributes.WeaponAttributes.Value.ChargeTime;
-                            gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)((float)this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
+                            gruntAttributes.WeaponAttributes.Value.ChargeTime -= (float)(this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ChargeTime);
                             if (gruntAttributes.WeaponAttributes.Value.ChargeTime < 50) { gruntAttributes.WeaponAttributes.Value.ChargeTime = 50; }
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed += (float)(this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage += (float)(this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage);
                             gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
-                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
+                            gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime += (float)(this.PlayerLevel.ParadigmShifter * percentage * gruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime);
                         }
                     }
 
@@ -1130,11 +1130,11 @@ namespace LanneNix
                     {
                         PlayerAttributes tempPlayerAttributes = CreatePlayer(content);
                         PlayerAttributes playerAttributes = barracksAttributes.PlayerAttributes;
-                        playerAttributes.MaxInfluence = tempPlayerAttributes.MaxInfluence + (tempPlayerAttributes.MaxInfluence * (float)barracksAttributeId);
-                        playerAttributes.MaxInfluence += (float)((float)this.PlayerLevel.Resistance * percentage * playerAttributes.MaxInfluence);
+                        playerAttributes.MaxInfluence = tempPlayerAttributes.MaxInfluence + (tempPlayerAttributes.MaxInfluence * barracksAttributeId);
+                        playerAttributes.MaxInfluence += (float)(this.PlayerLevel.Resistance * percentage * playerAttributes.MaxInfluence);
                         playerAttributes.Influence.SetValue(playerAttributes.MaxInfluence);
                         playerAttributes.Speed = tempPlayerAttributes.Speed;
-                        playerAttributes.Speed += (float)((float)this.PlayerLevel.Speed * percentage * playerAttributes.Speed);
+                        playerAttributes.Speed += (float)(this.PlayerLevel.Speed * percentage * playerAttributes.Speed);
 
                         if (StageLevel == 4)
                         {
@@ -1181,23 +1181,23 @@ namespace LanneNix
                             WeaponAttributes weaponAttributes = playerAttributes.WeaponAttributes.Value[weaponAttributeId];
                             ProjectileAttributes projectileAttributes = weaponAttributes.ProjectileAttributes.Value;
                             ExplosionAttributes explosionAttributes = projectileAttributes.ExplosionAttributes;
-                            float tempValue = (float)(500 + weaponAttributeId * 500);
+                            float tempValue = (500 + weaponAttributeId * 500);
 
                             if (weaponAttributeId == 0)
                             {
                                 tempValue = tempPlayerAttributes.WeaponAttributes.Value[0].ChargeTime;
                                 weaponAttributes.ChargeTime = tempValue;
-                                weaponAttributes.ChargeTime -= (float)((float)this.PlayerLevel.Enticer * percentage * weaponAttributes.ChargeTime);
+                                weaponAttributes.ChargeTime -= (float)(this.PlayerLevel.Enticer * percentage * weaponAttributes.ChargeTime);
                                 if (weaponAttributes.ChargeTime < 50) { weaponAttributes.ChargeTime = 50; }
                                 tempValue = tempPlayerAttributes.WeaponAttributes.Value[0].ProjectileAttributes.Value.Speed;
                                 projectileAttributes.Speed = tempValue;
-                                projectileAttributes.Speed += (float)((float)this.PlayerLevel.Enticer * percentage * projectileAttributes.Speed);
+                                projectileAttributes.Speed += (float)(this.PlayerLevel.Enticer * percentage * projectileAttributes.Speed);
                                 tempValue = tempPlayerAttributes.WeaponAttributes.Value[0].ProjectileAttributes.Value.ExplosionAttributes.Damage;
                                 explosionAttributes.Damage = tempValue;
-                                explosionAttributes.Damage += (float)((float)this.PlayerLevel.Enticer * percentage * explosionAttributes.Damage);
+                                explosionAttributes.Damage += (float)(this.PlayerLevel.Enticer * percentage * explosionAttributes.Damage);
                                 tempValue = (float)tempPlayerAttributes.WeaponAttributes.Value[0].ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
                                 explosionAttributes.TransitionTime = tempValue;
-                                explosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.Enticer * percentage * explosionAttributes.TransitionTime);
+                                explosionAttributes.TransitionTime += (float)(this.PlayerLevel.Enticer * percentage * explosionAttributes.TransitionTime);
                             }
                             else if (weaponAttributeId == 1)
                             {
@@ -1205,17 +1205,17 @@ namespace LanneNix
                                 GruntAttributes tempGruntAttributes = tempBarracksAttributes.TraineeAttributes;
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ChargeTime;
                                 weaponAttributes.ChargeTime = tempValue;
-                                weaponAttributes.ChargeTime -= (float)((float)this.PlayerLevel.Persuader * percentage * weaponAttributes.ChargeTime);
+                                weaponAttributes.ChargeTime -= (float)(this.PlayerLevel.Persuader * percentage * weaponAttributes.ChargeTime);
                                 if (weaponAttributes.ChargeTime < 50) { weaponAttributes.ChargeTime = 50; }
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed;
                                 projectileAttributes.Speed = tempValue;
-                                projectileAttributes.Speed += (float)((float)this.PlayerLevel.Persuader * percentage * projectileAttributes.Speed);
+                                projectileAttributes.Speed += (float)(this.PlayerLevel.Persuader * percentage * projectileAttributes.Speed);
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage;
                                 explosionAttributes.Damage = tempValue;
-                                explosionAttributes.Damage += (float)((float)this.PlayerLevel.Persuader * percentage * explosionAttributes.Damage);
+                                explosionAttributes.Damage += (float)(this.PlayerLevel.Persuader * percentage * explosionAttributes.Damage);
                                 tempValue = (float)tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
                                 explosionAttributes.TransitionTime = tempValue;
-                                explosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.Persuader * percentage * explosionAttributes.TransitionTime);
+                                explosionAttributes.TransitionTime += (float)(this.PlayerLevel.Persuader * percentage * explosionAttributes.TransitionTime);
                             }
                             else if (weaponAttributeId == 2)
                             {
@@ -1223,17 +1223,17 @@ namespace LanneNix
                                 GruntAttributes tempGruntAttributes = tempBarracksAttributes.TraineeAttributes;
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ChargeTime;
                                 weaponAttributes.ChargeTime = tempValue;
-                                weaponAttributes.ChargeTime -= (float)((float)this.PlayerLevel.ParadigmShifter * percentage * weaponAttributes.ChargeTime);
+                                weaponAttributes.ChargeTime -= (float)(this.PlayerLevel.ParadigmShifter * percentage * weaponAttributes.ChargeTime);
                                 if (weaponAttributes.ChargeTime < 50) { weaponAttributes.ChargeTime = 50; }
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.Speed;
                                 projectileAttributes.Speed = tempValue;
-                                projectileAttributes.Speed += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * projectileAttributes.Speed);
+                                projectileAttributes.Speed += (float)(this.PlayerLevel.ParadigmShifter * percentage * projectileAttributes.Speed);
                                 tempValue = tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.Damage;
                                 explosionAttributes.Damage = tempValue;
-                                explosionAttributes.Damage += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * explosionAttributes.Damage);
+                                explosionAttributes.Damage += (float)(this.PlayerLevel.ParadigmShifter * percentage * explosionAttributes.Damage);
                                 tempValue = (float)tempGruntAttributes.WeaponAttributes.Value.ProjectileAttributes.Value.ExplosionAttributes.TransitionTime;
                                 explosionAttributes.TransitionTime = tempValue;
-                                explosionAttributes.TransitionTime += (float)((float)this.PlayerLevel.ParadigmShifter * percentage * explosionAttributes.TransitionTime);
+                                explosionAttributes.TransitionTime += (float)(this.PlayerLevel.ParadigmShifter * percentage * explosionAttributes.TransitionTime);
                             }
                         }
                     }

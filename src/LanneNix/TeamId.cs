@@ -11,15 +11,15 @@ namespace LanneNix
     public class TeamId
     {
         [XmlIgnore]
-        public static TeamId TEAM_NEUTRAL = new TeamId((byte)0);
+        public static TeamId TEAM_NEUTRAL = new TeamId(0);
 
         [XmlIgnore]
-        public static TeamId TEAM_A = new TeamId((byte)1);
+        public static TeamId TEAM_A = new TeamId(1);
 
         [XmlIgnore]
-        public static TeamId TEAM_B = new TeamId((byte)2);
+        public static TeamId TEAM_B = new TeamId(2);
         [XmlIgnore]
-        public static TeamId TEAM_LIVE_MUNITION = new TeamId((byte)3);
+        public static TeamId TEAM_LIVE_MUNITION = new TeamId(3);
 
         public byte id;
 

@@ -230,7 +230,7 @@ namespace LanneNix.Screens
             // Center title position
             this.titlePos = new Vector2((ScreenManager.Instance.VP.Width / 2f) -
                 (ScreenManager.Instance.MenuFont.MeasureString(titleString).X / 2f),
-                (float)ScreenManager.Instance.Viewport.Y);
+                ScreenManager.Instance.Viewport.Y);
 
             // Center story position
             this.objectivePos = new Vector2(ScreenManager.Instance.VP.Width / 2f -

@@ -27,7 +27,7 @@ namespace LanneNix.Screens {
 
             aButtonRec = new Rectangle();
             aButtonRec.X = (int)(ScreenManager.Instance.Viewport.Width * 0.66f);
-            aButtonRec.Y = ScreenManager.Instance.Viewport.Height + ScreenManager.Instance.Viewport.Y - (int)aButtonTexture.Height;
+            aButtonRec.Y = ScreenManager.Instance.Viewport.Height + ScreenManager.Instance.Viewport.Y - aButtonTexture.Height;
             aButtonRec.Width = 32;
             aButtonRec.Height = 32;
 
