@@ -47,7 +47,7 @@ namespace LanneNix
 
         public void Launch()
         {
-            GameMapComponent launchedComponent = null;
+            GameMapComponent launchedComponent;
 
             if (this.firstTime == true &&
                 this.BarracksAttributes.PlayerAttributes != null)
@@ -138,7 +138,7 @@ namespace LanneNix
             }
 
             StageAttributes stageAttributes = GameEnvironment.Instance.GetStageAttributes();
-            BarracksAttributes[] barracks = null;
+            BarracksAttributes[] barracks;
             
             if (Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
             {

@@ -228,13 +228,13 @@ namespace LanneNix
             {
                 Vector3 t = this.calculateTrajectory.Trajectory;
                 this.Weapon.WeaponAttributes.Range = t.Z;
-                Vector2 temp = new Vector2();
-                temp.X = t.X;
-                temp.Y = t.Y;
-                this.Weapon.Fire(temp);
+                Vector2 target = new Vector2();
+                target.X = t.X;
+                target.Y = t.Y;
+                this.Weapon.Fire(target);
                 this.Weapon.IsCharged.AddListener(this.weaponCharged);
                 this.gameEnvironment.GetTeamCommunicator(this.GameMapComponentAttributes.TeamId.Value).LatestEnemyPosition =
-                    temp;
+                    target;
             }
             else
             {
@@ -295,7 +295,7 @@ namespace LanneNix
             WeaponAttributes weaponAttributes = this.Weapon.WeaponAttributes;
             WeaponType weaponType = weaponAttributes.WeaponType.Value;
 
-            BarracksAttributes[] barracks = null;
+            BarracksAttributes[] barracks;
             
             if (Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
             {

@@ -51,7 +51,7 @@ namespace LanneNix
             teamACount = " 0";
             float teamATextWidth = ScreenManager.Instance.SmallMenuFont.MeasureString(teamACount).X;
             teamAPos = new Vector2();
-            teamAPos.X = teamARect.X - 10 - teamATextWidth; ;
+            teamAPos.X = teamARect.X - 10 - teamATextWidth;
             teamAPos.Y = teamARect.Y;
 
 
@@ -71,7 +71,7 @@ namespace LanneNix
         {
             teamACount = counts[newValue];
             float teamATextWidth = ScreenManager.Instance.MenuFont.MeasureString(teamACount).X;
-            teamAPos.X = teamARect.X - 10 - teamATextWidth; ;
+            teamAPos.X = teamARect.X - 10 - teamATextWidth;
         }
 
         public void TeamBCountChange(Int32 oldValue, Int32 newValue)

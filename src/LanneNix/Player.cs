@@ -55,7 +55,7 @@ namespace LanneNix
       this.weaponChangeListeners = new List<WeaponChange>();
       WeaponAttributes[] weaponAttributes = this.PlayerAttributes.WeaponAttributes.Value;
       this.Weapons = new Weapon[weaponAttributes.Count<WeaponAttributes>()];
-      int i = 0;
+      int i;
       for (i = 0; i < Weapons.Count<Weapon>(); i++)
       {
         this.Weapons[i] = GameEnvironment.Instance.Factory.CreateWeapon(weaponAttributes[i]);
@@ -146,7 +146,6 @@ namespace LanneNix
       base.UpdateTextures();
 
       StageAttributes stageAttributes = GameEnvironment.Instance.GetStageAttributes();
-      WeaponAttributes[] playerWeaponsAttributes = this.PlayerAttributes.WeaponAttributes.Value;
       BarracksAttributes[] barracksAttributes;
       if (this.Attributes.TeamId.Value.Equals(TeamId.TEAM_A))
       {
@@ -234,10 +233,9 @@ namespace LanneNix
         if (weaponType.Equals(WeaponType.WEAPON_TYPE_GRENADE_LAUNCHER))
         {
           float range = weapon.WeaponAttributes.Range;
-          float tempRange = range;
           weapon.WeaponAttributes.Range = this.playerControl.FireRange;
           weapon.Fire(this.playerControl.FirePosition);
-          weapon.WeaponAttributes.Range = tempRange;
+          weapon.WeaponAttributes.Range = range;
         }
         else
         {

@@ -29,8 +29,7 @@ namespace LanneNix
 
         protected override EngineComponent CreateEngineComponent()
         {
-            Projectile p = cache.Dequeue();
-            return p;
+            return cache.Dequeue();
         }
     }
 }

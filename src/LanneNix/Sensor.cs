@@ -98,7 +98,6 @@ namespace LanneNix
                     HealthyComponents.Clear();
                     UnhealthyComponents.Clear();
 
-                    grunt.GameMapComponentAttributes.Influence.GetValue();
                     TeamId gruntTeamId = grunt.GameMapComponentAttributes.TeamId.Value;
                     foreach (MapCell mc in sensorSweep.SensedCells)
                     {

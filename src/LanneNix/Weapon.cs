@@ -45,11 +45,7 @@ namespace LanneNix {
       }
     }
     public void OwnerPositionChanged(Vector2 oldValue, Vector2 newValue) {
-      Vector2 newPosition;
-      newPosition = new Vector2();
-      newPosition.X = newValue.X;
-      newPosition.Y = newValue.Y;
-      this.SetPosition(newPosition);
+      this.SetPosition(newValue);
     }
 
     public void Fire(Vector2 position) {

@@ -148,7 +148,7 @@ namespace LanneNix
 
             public PathCandidate NewPathCandidate()
             {
-                PathCandidate p = null;
+                PathCandidate p;
                 if (freeCandidates.Count > 0)
                 {
                     p = freeCandidates.Dequeue();

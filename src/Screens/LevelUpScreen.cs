@@ -348,8 +348,7 @@ namespace LanneNix.Screens
             if (newPlayerLevel != null)
             {
                 
-                String s = "";
-                s = "" + newPlayerLevel.Resistance;
+                String s = "" + newPlayerLevel.Resistance;
                 if (newPlayerLevel.Resistance == 15)
                 {
                     s = s + " MAX";

@@ -167,7 +167,7 @@ namespace LanneNix.Screens
               }
               saveAndLoadContainer.Dispose();
             }
-            catch (Exception e)
+            catch (Exception)
             {
               this.menuList.ClearMenus();
               this.playMenu.IsHighlighted = true;
@@ -279,7 +279,7 @@ namespace LanneNix.Screens
 
             ScreenManager.Instance.CurrentScreen = transitionScreen;
           }
-          catch (Exception e)
+          catch (Exception)
           {
             ScreenManager.Instance.SoundManager.PlayBack();
             TransitionScreen transitionScreen = new TransitionScreen();

@@ -72,10 +72,6 @@ namespace LanneNix
             for (int i = 0; i < UnhealthyComponents.Count; i++)
             {
                 GameMapComponent gmc = UnhealthyComponents[i];
-                TeamId gmcTeam = gmc.GameMapComponentAttributes.TeamId.Value;
-                float gmcInfluence = gmc.GameMapComponentAttributes.Influence.GetValue();
-                float gmcMaxInfluence = gmc.GameMapComponentAttributes.MaxInfluence;
-
                 Vector2 e1 = gmc.Position;
 
                 bool blocked = false;
