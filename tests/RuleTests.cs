@@ -13,7 +13,7 @@ using Xunit;
 namespace Influence.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on, on a stage built from the game's own stage data
+    /// The rules that play rests on, on a stage built from the game's own stage data
     /// (without random barriors) and stepped with a clock of the test's own.
     /// </summary>
     public class RuleTests : IDisposable

@@ -14,11 +14,11 @@ using Xunit;
 namespace Influence.Tests
 {
     /// <summary>
-    /// One test for each job a player reaches, driven with keys and the gamepad.
+    /// One test for each thing a player does, driven with keys and the gamepad.
     /// </summary>
-    public class JobTests : IDisposable
+    public class PlayTests : IDisposable
     {
-        public JobTests()
+        public PlayTests()
         {
             Host.Reset();
         }
