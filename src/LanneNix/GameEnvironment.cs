@@ -15,14 +15,14 @@ namespace LanneNix {
         private List<ListUpdateEvent> updateEvents;
         private ListUpdateEventFactory updateEventFactory;
 
-        private Thread worker1Thread;
-        private Worker worker1;
+        private Thread highPriorityWorkerThread;
+        private Worker highPriorityWorker;
 
-        private Thread worker2Thread;
-        private Worker worker2;
+        private Thread mediumPriorityWorkerThread;
+        private Worker mediumPriorityWorker;
 
-        private Thread worker3Thread;
-        private Worker worker3;
+        private Thread lowPriorityWorkerThread;
+        private Worker lowPriorityWorker;
 
         private Camera camera;
 
@@ -80,17 +80,17 @@ namespace LanneNix {
             communicationNetwork = new Hashtable();
 
             // create worker threads and run them
-            worker1 = new Worker(WorkerPriority.HIGH_PRIORITY);
-            worker1Thread = new Thread(worker1.ThreadRun);
-            worker1Thread.Start();
+            highPriorityWorker = new Worker(WorkerPriority.HIGH_PRIORITY);
+            highPriorityWorkerThread = new Thread(highPriorityWorker.ThreadRun);
+            highPriorityWorkerThread.Start();
 
-            worker2 = new Worker(WorkerPriority.MEDIUM_PRIORITY);
-            worker2Thread = new Thread(worker2.ThreadRun);
-            worker2Thread.Start();
+            mediumPriorityWorker = new Worker(WorkerPriority.MEDIUM_PRIORITY);
+            mediumPriorityWorkerThread = new Thread(mediumPriorityWorker.ThreadRun);
+            mediumPriorityWorkerThread.Start();
 
-            worker3 = new Worker(WorkerPriority.LOW_PRIORITY);
-            worker3Thread = new Thread(worker3.ThreadRun);
-            worker3Thread.Start();
+            lowPriorityWorker = new Worker(WorkerPriority.LOW_PRIORITY);
+            lowPriorityWorkerThread = new Thread(lowPriorityWorker.ThreadRun);
+            lowPriorityWorkerThread.Start();
 
             sleepManager = new SleepManager();
 
@@ -107,12 +107,12 @@ namespace LanneNix {
         public override void Dispose() {
             base.Dispose();
 
-            worker1.ExitFlag = true;
-            worker1Thread.Join();
-            worker2.ExitFlag = true;
-            worker2Thread.Join();
-            worker3.ExitFlag = true;
-            worker3Thread.Join();
+            highPriorityWorker.ExitFlag = true;
+            highPriorityWorkerThread.Join();
+            mediumPriorityWorker.ExitFlag = true;
+            mediumPriorityWorkerThread.Join();
+            lowPriorityWorker.ExitFlag = true;
+            lowPriorityWorkerThread.Join();
 
             Instance = null;
             communicationNetwork.Clear();
@@ -356,8 +356,8 @@ namespace LanneNix {
         private List<Background> backgroundTiles;
         private List<Clouds> cloudTiles;
         
-        private Barrior topFence1;
-        private Barrior bottomFence1;
+        private Barrior topFence;
+        private Barrior bottomFence;
         private Barrior leftFence;
         private Barrior rightFence;
         private List<Barrior> barriors;
@@ -397,8 +397,8 @@ namespace LanneNix {
             }
 
             // add fences
-            ge.Add(topFence1, noTeamId, 1);
-            ge.Add(bottomFence1, noTeamId, 1);
+            ge.Add(topFence, noTeamId, 1);
+            ge.Add(bottomFence, noTeamId, 1);
             ge.Add(leftFence, noTeamId, 1);
             ge.Add(rightFence, noTeamId, 1);
 
@@ -436,7 +436,7 @@ namespace LanneNix {
             // create the camera 
             Camera camera = new Camera();
             Vector2 vec;
-            vec = new Vector2(topFence1.Attributes.Size.X, bottomFence1.Position.Y + bottomFence1.Attributes.Size.Y);
+            vec = new Vector2(topFence.Attributes.Size.X, bottomFence.Position.Y + bottomFence.Attributes.Size.Y);
             camera.MapSize = vec;
             ge.Camera = camera;
         }
@@ -481,18 +481,18 @@ namespace LanneNix {
             }
             
 
-            TeamAttributes taa = new TeamAttributes();
-            attributes.TeamAAttributes.CopyTo(taa);
+            TeamAttributes teamAAttributes = new TeamAttributes();
+            attributes.TeamAAttributes.CopyTo(teamAAttributes);
 
-            BarracksAttributes[] baa = taa.BarracksAttributes.Value;
+            BarracksAttributes[] teamABarracksAttributes = teamAAttributes.BarracksAttributes.Value;
 
             xHigh = attributes.TopFenceAttributes.Size.X - attributes.RightFenceAttributes.Size.X
-                - taa.BarracksAttributes.Value[0].Size.X / 2.0f;
-            xLow = xHigh - taa.BarracksAttributes.Value[0].Size.X;
+                - teamAAttributes.BarracksAttributes.Value[0].Size.X / 2.0f;
+            xLow = xHigh - teamAAttributes.BarracksAttributes.Value[0].Size.X;
             yLow = attributes.TopFenceAttributes.Size.Y + attributes.TeamAAttributes.BarracksAttributes.Value[0].Size.Y;
 
             yHigh = attributes.RightFenceAttributes.Size.Y - attributes.BottomFenceAttributes.Size.Y -
-                (taa.BarracksAttributes.Value[0].Size.Y * (baa.Count()) + baa.Count());
+                (teamAAttributes.BarracksAttributes.Value[0].Size.Y * (teamABarracksAttributes.Count()) + teamABarracksAttributes.Count());
             yDif = yHigh - yLow;
 
             Vector2 barracksVec = new Vector2();
@@ -500,12 +500,12 @@ namespace LanneNix {
             barracksVec.Y = (float)r.NextDouble() * yDif + yLow;
 
             Vector2 traineeVec = new Vector2();
-            traineeVec.X = barracksVec.X - taa.BarracksAttributes.Value[0].Size.X / 2 -
-                taa.BarracksAttributes.Value[0].TraineeAttributes.Size.X;
+            traineeVec.X = barracksVec.X - teamAAttributes.BarracksAttributes.Value[0].Size.X / 2 -
+                teamAAttributes.BarracksAttributes.Value[0].TraineeAttributes.Size.X;
             traineeVec.Y = barracksVec.Y;
 
             // build each of team A's barracks
-            foreach (BarracksAttributes battribs in baa) {
+            foreach (BarracksAttributes battribs in teamABarracksAttributes) {
                 Vector2 size = battribs.Size;
                 Barracks b = GameEnvironment.Instance.Factory.CreateBarracks(battribs, barracksVec, traineeVec);
                 TeamABarracks.Add(b);
@@ -515,24 +515,24 @@ namespace LanneNix {
                 traineeVec.Y = barracksVec.Y;
             }
 
-            TeamAttributes tab = new TeamAttributes();
-            attributes.TeamBAttributes.CopyTo(tab);
-            BarracksAttributes[] bobs = tab.BarracksAttributes.Value;
+            TeamAttributes teamBAttributes = new TeamAttributes();
+            attributes.TeamBAttributes.CopyTo(teamBAttributes);
+            BarracksAttributes[] teamBBarracksAttributes = teamBAttributes.BarracksAttributes.Value;
 
             yHigh = attributes.RightFenceAttributes.Size.Y - attributes.BottomFenceAttributes.Size.Y -
-                (tab.BarracksAttributes.Value[0].Size.Y * bobs.Count() + bobs.Count());
-            xHigh = attributes.LeftFenceAttributes.Size.X + tab.BarracksAttributes.Value[0].Size.X / 2;
+                (teamBAttributes.BarracksAttributes.Value[0].Size.Y * teamBBarracksAttributes.Count() + teamBBarracksAttributes.Count());
+            xHigh = attributes.LeftFenceAttributes.Size.X + teamBAttributes.BarracksAttributes.Value[0].Size.X / 2;
             barracksVec.X = xHigh;
 
             yDif = yHigh - yLow;
             barracksVec.Y = (float)r.NextDouble() * yDif + yLow;
 
-            traineeVec.X = barracksVec.X + tab.BarracksAttributes.Value[0].Size.X / 2 +
-                tab.BarracksAttributes.Value[0].TraineeAttributes.Size.X;
+            traineeVec.X = barracksVec.X + teamBAttributes.BarracksAttributes.Value[0].Size.X / 2 +
+                teamBAttributes.BarracksAttributes.Value[0].TraineeAttributes.Size.X;
             traineeVec.Y = barracksVec.Y;
 
             // build each of team B's barracks
-            foreach (BarracksAttributes battribs in bobs) {
+            foreach (BarracksAttributes battribs in teamBBarracksAttributes) {
                 Vector2 size = battribs.Size;
                 Barracks b = GameEnvironment.Instance.Factory.CreateBarracks(battribs, barracksVec, traineeVec);
                 if (b == null) {
@@ -604,13 +604,13 @@ namespace LanneNix {
             gameMapSize.Y = gameMap.CellCountHeight * gameMap.YPixelsPerCell;
 
             // build top fence
-            topFence1 = gameFactory.CreateBarrior(Attributes.TopFenceAttributes, Vector2.Zero);
+            topFence = gameFactory.CreateBarrior(Attributes.TopFenceAttributes, Vector2.Zero);
 
             // build bottom fence
             Vector2 positionVector = new Vector2();
             positionVector.X = 0;
             positionVector.Y = gameMapSize.Y - Attributes.BottomFenceAttributes.Size.Y;
-            bottomFence1 = gameFactory.CreateBarrior(Attributes.BottomFenceAttributes, positionVector);
+            bottomFence = gameFactory.CreateBarrior(Attributes.BottomFenceAttributes, positionVector);
 
 
             // build left fence
