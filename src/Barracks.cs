@@ -128,7 +128,7 @@ namespace LanneNix
 
         protected override void UpdateTextures()
         {
-            if (!Attributes.TeamId.Value.Equals(ScreenManager.Instance.StageAttributes.PlayerTeam))
+            if (Attributes.TeamId.Value.Equals(ScreenManager.Instance.StageAttributes.PlayerTeam))
             {
                 ScreenManager.Instance.SoundManager.PlayTransitionToMyTeam();
             }
@@ -193,7 +193,7 @@ namespace LanneNix
 
         protected override Boolean IsAcceptableCellMate(GameMapComponent gmc)
         {
-            return this.IntersectsTwoCircles(gmc);
+            return !this.IntersectsTwoCircles(gmc);
         }
     }
 }

@@ -356,7 +356,7 @@ namespace LanneNix
                 return base.IsAcceptableCellMate(gmc);
             }
 
-            return this.IntersectsTwoCircles(gmc);
+            return !this.IntersectsTwoCircles(gmc);
         }
         #endregion
     }

@@ -130,6 +130,15 @@ namespace Influence.Tests
             Host.Press(Keys.Enter);
             Host.Press(Keys.Down);
             Host.Press(Keys.Enter);
+
+            // the fade out takes three seconds: a second in, the screen is a third dark
+            TransitionScreen transition = Assert.IsType<TransitionScreen>(Host.Current);
+            Thread.Sleep(1000);
+            Host.Run(() =>
+            {
+                Assert.Same(transition, Host.Game.CurrentScreen);
+                Assert.InRange(Host.Field<float>(transition, "alpha"), 40, 160);
+            });
             Host.WaitFor<GameObjectiveScreen>();
             Host.Press(Keys.B);
             Assert.Same(title, Host.WaitFor<TitleScreen>());
@@ -439,6 +448,19 @@ namespace Influence.Tests
             Host.WaitFor<GameEnvironment>();
             Assert.Equal(loaded.TeamBAttributes.BarracksAttributes.Value.Length,
                 Host.Run(() => Host.OnMap().OfType<Barracks>().Count(b => b.Attributes.TeamId.Value.Equals(TeamId.TEAM_B))));
+
+            // a save that does not read leads back to the title, and the file is let go
+            Host.Run(() =>
+            {
+                GameEnvironment.Instance.Dispose();
+                Host.Game.CurrentScreen = new TitleScreen();
+            });
+            File.WriteAllText(Host.SaveFile, "<StageAttributes");
+            Host.Press(Keys.Enter);
+            Host.Press(Keys.Enter);
+            Assert.IsType<TransitionScreen>(Host.Current);
+            File.Open(Host.SaveFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
+            Host.WaitFor<TitleScreen>();
         }
     }
 }

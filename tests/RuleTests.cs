@@ -33,12 +33,16 @@ namespace Influence.Tests
             Host.Reset();
         }
 
-        private void NewStage()
+        private void NewStage(int level = 1)
         {
             sa = new StageAttributes();
             sa.Initialize(Host.Game.ContentManager, true);
-            sa.StageLevel = 1;
+            sa.StageLevel = level;
             sa.StageNumber = 1;
+            if (level > 1)
+            {
+                sa.UpdateForNextLevel(Host.Game.ContentManager);
+            }
             sa.BarriorCount = 0;
             Host.Game.StageAttributes = sa;
             Host.Game.CurrentScreen = new Screen();
@@ -71,6 +75,14 @@ namespace Influence.Tests
         private Barrior Barrior(float x, float y)
         {
             return env.Factory.CreateBarrior(sa.BarriorAttributes, new Vector2(x, y));
+        }
+
+        /// <summary>
+        /// How many times a side change cue has been started.
+        /// </summary>
+        private static int Cue(string cache)
+        {
+            return Host.Field<int>(Host.Field<object>(Host.Game.SoundManager, cache), "index");
         }
 
         /// <summary>
@@ -142,6 +154,25 @@ namespace Influence.Tests
                 {
                     Assert.DoesNotContain(env.GameMap.GetCell(p).Register, gmc => wall.Contains(gmc));
                 }
+
+                // the distance to the goal leads the search: few cells behind the start are tried
+                trackFinder.DestinationPosition = new Vector2(1000, 600);
+                grunt.SetPosition(new Vector2(500, 600));
+                RunOnWorker(trackFinder);
+                BitArray visited = (BitArray)typeof(WorkEventTrackFinder).GetField("visitedCells", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                int behind = 0;
+                for (int i = 0; i < env.GameMap.CellCountWidth; i++)
+                {
+                    for (int j = 0; j < env.GameMap.CellCountHeight; j++)
+                    {
+                        MapCell cell = env.GameMap.GetCell(i, j);
+                        if (visited[cell.Id] && env.GameMap.GetCenterPixelPosition(cell).X < 500 - 128)
+                        {
+                            behind++;
+                        }
+                    }
+                }
+                Assert.InRange(behind, 0, 20);
 
                 // the candidates to expand stay sorted lightest first, whatever order they come in
                 Type candidateType = typeof(WorkEventTrackFinder).GetNestedType("PathCandidate", BindingFlags.NonPublic);
@@ -268,12 +299,27 @@ namespace Influence.Tests
                 Assert.Equal(1, env.FlipFlops);
                 Assert.True(grunt.Attributes.Color.B > grunt.Attributes.Color.R);
 
-                // the change of side is heard 50 ms later: a unit lost to the player's side
+                // the change of side is heard 50 ms later: a unit the player's side lost
                 Assert.True(Host.Field<bool>(grunt, "teamChangeSound"));
+                int mine = Cue("transitionToMyTeamCache");
                 Step(10);
                 Assert.False(Host.Field<bool>(grunt, "teamChangeSound"));
-                object cache = Host.Field<object>(Host.Game.SoundManager, "transitionToMyTeamCache");
+                object cache = Host.Field<object>(Host.Game.SoundManager, "transitionToOtherTeamCache");
                 Assert.Contains(Host.Field<List<SoundEffectInstance>>(cache, "cache"), s => s.State == SoundState.Playing);
+                Assert.Equal(mine, Cue("transitionToMyTeamCache"));
+
+                // initialized again, as a reused unit is, it keeps spinning its side's way
+                Assert.True(Host.Field<float>(grunt, "RotationConstant") < 0);
+                grunt.Initialize(sa.TeamBAttributes.BarracksAttributes.Value[0].TraineeAttributes);
+                Assert.True(Host.Field<float>(grunt, "RotationConstant") < 0);
+                grunt.GameMapComponentAttributes.Influence.SetValue(-10);
+                Assert.True(grunt.Attributes.TeamId.Value.Equals(TeamId.TEAM_A));
+                Assert.True(Host.Field<float>(grunt, "RotationConstant") > 0);
+
+                // the team A count ends 10 px before its icon, from the start
+                HeadsUpDisplay hud = new HeadsUpDisplay();
+                Assert.Equal(Host.Field<Rectangle>(hud, "teamARect").X - 10,
+                    Host.Field<Vector2>(hud, "teamAPos").X + Host.Game.MenuFont.MeasureString(Host.Field<string>(hud, "teamACount")).X);
 
                 Barrior barrior = Barrior(1200, 300);
                 MapCell cell = env.GameMap.GetCell(new Vector2(1210, 310));
@@ -286,6 +332,36 @@ namespace Influence.Tests
                 weapon.AddObjectListener((oldValue, newValue) => told = newValue == null);
                 weapon.Value = null;
                 Assert.True(told);
+            });
+        }
+
+        [Fact]
+        public void ALobbedShellGrowsToTheMiddleOfItsTrackAndShrinksToItsEnd()
+        {
+            Host.Run(() =>
+            {
+                NewStage();
+                GameMapComponent shooter = Grunt(TeamId.TEAM_A, 1200, 700, 150);
+                WeaponAttributes launcher = (WeaponAttributes)typeof(StageAttributes)
+                    .GetMethod("CreateTeamAGrenadeLauncher", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(sa, new object[] { Host.Game.ContentManager });
+                Projectile shell = env.Factory.CreateProjectile(launcher.ProjectileAttributes.Value);
+                shell.WeaponType = launcher.WeaponType.Value;
+                shell.Initialize(shooter, new Vector2(1500, 700), launcher.Range);
+                shell.AddToEnvironment();
+                bool ended = false;
+                shell.AddDisposeListener(e => ended = true);
+                List<float> scales = new List<float>();
+                for (int i = 0; i < 600 && !ended; i++)
+                {
+                    Step(1);
+                    scales.Add(shell.Attributes.Scale);
+                }
+
+                Assert.True(ended);
+                int middle = scales.IndexOf(scales.Max());
+                Assert.InRange(scales[middle], 1.9f, 2f);
+                Assert.Contains(scales.Skip(middle), s => s > 1.2f && s < 1.8f);
             });
         }
 
@@ -352,24 +428,38 @@ namespace Influence.Tests
         {
             Host.Run(() =>
             {
-                NewStage();
+                NewStage(4);
                 TeamCommunicator a = env.GetTeamCommunicator(TeamId.TEAM_A);
-                Barracks enemyBarracks = a.EnemyBarracks.Single();
-                Barracks ownBarracks = a.AlliBarracks.Single();
+                Barracks enemyBarracks = a.EnemyBarracks.First();
+                Barracks ownBarracks = a.AlliBarracks.First();
+                Barracks otherOwnBarracks = a.AlliBarracks.Last();
+                Assert.NotSame(ownBarracks, otherOwnBarracks);
                 foreach (TeamOrder order in new[] { TeamOrder.FIND_A_FIGHT, TeamOrder.ATTACK_ENEMY_BARRACKS })
                 {
                     a.TeamOrder = order;
                     Assert.Equal(enemyBarracks.Position, a.GetOrderPosition(null));
                 }
 
+                // an enemy just seen is the next fight to find
+                a.TeamOrder = TeamOrder.FIND_A_FIGHT;
+                a.LatestEnemyPosition = new Vector2(700, 300);
+                Assert.Equal(new Vector2(700, 300), a.GetOrderPosition(null));
+
                 // guards stay at their own barracks
                 a.TeamOrder = TeamOrder.GUARD_BARRACKS;
                 Assert.Equal(ownBarracks.Position, a.GetOrderPosition(null));
 
-                // a barracks that changes side becomes the enemy's
+                // a barracks that changes side becomes the enemy's, and is heard lost
+                int mine = Cue("transitionToMyTeamCache"), other = Cue("transitionToOtherTeamCache");
                 ownBarracks.GameMapComponentAttributes.Influence.SetValue(-1);
-                Assert.Empty(a.AlliBarracks);
+                Assert.Equal(new[] { otherOwnBarracks }, a.AlliBarracks);
                 Assert.Contains(ownBarracks, a.EnemyBarracks);
+                Assert.Equal(mine, Cue("transitionToMyTeamCache"));
+                Assert.NotEqual(other, Cue("transitionToOtherTeamCache"));
+
+                // won back, it takes none of the side's other barracks away
+                ownBarracks.GameMapComponentAttributes.Influence.SetValue(-1);
+                Assert.Equal(new[] { otherOwnBarracks }, a.AlliBarracks);
 
                 // with no enemy barracks, find a fight anywhere on the map
                 a.EnemyBarracks.Clear();

@@ -39,6 +39,7 @@ namespace LanneNix {
 
     public virtual void Initialize(EngineComponentAttributes a) {
       a.CopyTo(this.attributes);
+      this.RotationConstant = Math.Abs(this.RotationConstant);
       if(this.attributes.TeamId.Value.Equals(TeamId.TEAM_B)) {
         this.RotationConstant *= -1;
       }

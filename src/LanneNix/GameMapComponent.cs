@@ -81,7 +81,7 @@ namespace LanneNix
         }
 
         public void TeamChangeWakeup() {
-            if (!Attributes.TeamId.Value.Equals(ScreenManager.Instance.StageAttributes.PlayerTeam))
+            if (Attributes.TeamId.Value.Equals(ScreenManager.Instance.StageAttributes.PlayerTeam))
             {
                 ScreenManager.Instance.SoundManager.PlayTransitionToMyTeam();
             } else 
@@ -246,9 +246,9 @@ namespace LanneNix
             float distance = (float)Math.Sqrt((Position.X - pos2.X) * (Position.X - pos2.X) + (Position.Y - pos2.Y) * (Position.Y - pos2.Y));
             if (distance < Origin.X + radius2)
             {
-                return false;
+                return true;
             }
-            return true;
+            return false;
         }
 
         public bool VerifyWeightChange(GameMapComponent gmc)

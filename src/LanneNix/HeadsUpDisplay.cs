@@ -49,7 +49,7 @@ namespace LanneNix
             teamARect.Width = 32;
             teamARect.Height = 32;
             teamACount = " 0";
-            float teamATextWidth = ScreenManager.Instance.SmallMenuFont.MeasureString(teamACount).X;
+            float teamATextWidth = ScreenManager.Instance.MenuFont.MeasureString(teamACount).X;
             teamAPos = new Vector2();
             teamAPos.X = teamARect.X - 10 - teamATextWidth;
             teamAPos.Y = teamARect.Y;

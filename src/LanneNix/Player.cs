@@ -221,7 +221,7 @@ namespace LanneNix
       {
         return base.IsAcceptableCellMate(gmc);
       }
-      return this.IntersectsTwoCircles(gmc);
+      return !this.IntersectsTwoCircles(gmc);
     }
 
     public void WakeUp()

@@ -133,7 +133,7 @@ namespace LanneNix
             {
                 return base.IsAcceptableCellMate(gmc);
             }
-            return this.IntersectsTwoCircles(gmc);
+            return !this.IntersectsTwoCircles(gmc);
         }
 
         public override void CollisionIntoMe(GameMapComponent gmc)
@@ -172,8 +172,8 @@ namespace LanneNix
                         }
                         else
                         {
-                            float distance = this.moveOnTrack.DistanceBetweenWayPoints - this.halfDistance;
-                            this.Attributes.Scale = maxScale * halfDistance / distance;
+                            float distance = this.moveOnTrack.DistanceBetweenWayPoints;
+                            this.Attributes.Scale = maxScale * distance / halfDistance;
                             if (this.Attributes.Scale < 1.0f)
                             {
                                 this.Attributes.Scale = 1.0f;

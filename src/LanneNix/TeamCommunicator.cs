@@ -77,7 +77,7 @@ namespace LanneNix
             for (int i = 0; i < this.AlliBarracks.Count; i++)
             {
                 Barracks b = this.AlliBarracks[i];
-                if (b.BarracksAttributes.TeamId.Value.Equals(newValue))
+                if (!b.BarracksAttributes.TeamId.Value.Equals(teamId))
                 {
                     toMove = b;
                     break;
@@ -155,7 +155,7 @@ namespace LanneNix
                 
                 latestEnemyCounter++;
                 if (latestEnemyPosition.Equals(Vector2.Zero) ||
-                    latestEnemyCounter >= 1)
+                    latestEnemyCounter > 1)
                 {
                     if (this.EnemyBarracks.Count > 0)
                     {

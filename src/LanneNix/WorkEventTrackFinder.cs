@@ -417,7 +417,7 @@ namespace LanneNix
                     pc.PreviousPathCandidate = parentPathCandidate;
                     pc.WeightSum = CalculateWeight(mc, size, origin, overlap) + parentPathCandidate.WeightSum;
                     Vector2 destPos = gameMap.GetCenterPixelPosition(destinationCell);
-                    Vector2 originPos = gameMap.GetCenterPixelPosition(pc.OriginCell);
+                    Vector2 originPos = gameMap.GetCenterPixelPosition(pc.Cell);
                     float proximity = (float)Math.Sqrt(Math.Pow(destPos.X - originPos.X, 2) + Math.Pow(destPos.Y - originPos.Y, 2));
                     pc.WeightSum += proximity;
                     AddToSortedList(pc, pathCandidates);

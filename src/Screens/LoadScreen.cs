@@ -39,13 +39,13 @@ namespace LanneNix.Screens
                 {
                     try
                     {
-                        StorageContainer container = ScreenManager.Instance.StorageDevice.OpenContainer("Influence");
+                        using StorageContainer container = ScreenManager.Instance.StorageDevice.OpenContainer("Influence");
                         string filename = Path.Combine(container.Path, "Influence.xml");
                         if (File.Exists(filename))
                         {
                             File.Delete(filename);
                         }
-                        FileStream stream = File.Open(filename, FileMode.Create);
+                        using FileStream stream = File.Open(filename, FileMode.Create);
                         XmlSerializer serializer = new XmlSerializer(typeof(StageAttributes));
                         serializer.Serialize(stream, ScreenManager.Instance.StageAttributes);
                         stream.Close();

@@ -64,7 +64,7 @@ namespace LanneNix.Screens {
             // position the button text relative to the button
             selPos = new Vector2();
             selPos.X = aButtonRec.X + 50;
-            selPos.Y = 650;
+            selPos.Y = aButtonRec.Y;
         }
 
         //

@@ -47,7 +47,7 @@ namespace LanneNix.Screens
             menuList.AddMenu(teamBMenu);
             menuList.AddMenu(teamAMenu);
             menuList.TopPosition = new Vector2(ScreenManager.Instance.Viewport.X + 50, 200);
-            menuList.Offset = new Vector2(ScreenManager.Instance.Viewport.Y +
+            menuList.Offset = new Vector2(ScreenManager.Instance.Viewport.X +
                 ScreenManager.Instance.Viewport.Width - menuList.GetWidth() - 164, 0);
             menuList.UpDownOn = false;
             menuList.LeftRightOn = true;

@@ -260,9 +260,9 @@ namespace LanneNix.Screens
           try
           {
             ScreenManager.Instance.SoundManager.PlaySelect();
-            StorageContainer saveAndLoadContainer = ScreenManager.Instance.StorageDevice.OpenContainer("Influence");
+            using StorageContainer saveAndLoadContainer = ScreenManager.Instance.StorageDevice.OpenContainer("Influence");
             String saveNameStages = Path.Combine(saveAndLoadContainer.Path, "Influence.xml");
-            FileStream fsStages = File.Open(saveNameStages, FileMode.Open);
+            using FileStream fsStages = File.Open(saveNameStages, FileMode.Open);
             XmlSerializer xmlSerializerAttributeProfile = new XmlSerializer(typeof(StageAttributes));
             ScreenManager.Instance.StageAttributes = (StageAttributes)xmlSerializerAttributeProfile.Deserialize(fsStages);
             ScreenManager.Instance.StageAttributes.UpdateTextures(ScreenManager.Instance.ContentManager);

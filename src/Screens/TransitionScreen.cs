@@ -36,7 +36,7 @@ namespace LanneNix.Screens
             float incrementAmount = (timeElapsed / transitionTime) * 255f;
             if (!previousTransitionComplete)
             {
-                alpha += incrementAmount;
+                alpha = incrementAmount;
                 if (alpha > 255f)
                 {
                     previousTransitionComplete = true;
@@ -46,7 +46,7 @@ namespace LanneNix.Screens
             }
             else
             {
-                alpha -= incrementAmount;
+                alpha = 255f - incrementAmount;
                 if (alpha < 0)
                 {
                     System.GC.Collect();
