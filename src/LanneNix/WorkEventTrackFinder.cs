@@ -417,8 +417,8 @@ namespace LanneNix
                     pc.PreviousPathCandidate = parentPathCandidate;
                     pc.WeightSum = CalculateWeight(mc, size, origin, overlap) + parentPathCandidate.WeightSum;
                     Vector2 destPos = gameMap.GetCenterPixelPosition(destinationCell);
-                    Vector2 originPos = gameMap.GetCenterPixelPosition(pc.Cell);
-                    float proximity = (float)Math.Sqrt(Math.Pow(destPos.X - originPos.X, 2) + Math.Pow(destPos.Y - originPos.Y, 2));
+                    Vector2 cellPos = gameMap.GetCenterPixelPosition(pc.Cell);
+                    float proximity = (float)Math.Sqrt(Math.Pow(destPos.X - cellPos.X, 2) + Math.Pow(destPos.Y - cellPos.Y, 2));
                     pc.WeightSum += proximity;
                     AddToSortedList(pc, pathCandidates);
                 }               
